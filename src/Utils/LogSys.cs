@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Utils
+{
+    public static class LogSys
+    {
+        public static void Log(string message)
+        {
+            Debug.Log(message);
+        }
+
+        public static void LogWarning(string message)
+        {
+            Debug.LogWarning(message);
+        }
+
+        public static void LogError(string message)
+        {
+            Debug.LogError(message);
+        }
+    }
+}
