@@ -1,4 +1,5 @@
 // Stand-in for Unity's Camera: its settings; projection is plain maths on its transform and settings.
+// The camera looks along its transform's forward; the host sets the screen size in pixels.
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -6,5 +7,38 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
+        public int pixelWidth = 1280;
+        public int pixelHeight = 720;
+
+        public float aspect
+        {
+            get { return (float)pixelWidth / pixelHeight; }
+        }
+
+        /// <summary>Half the view's height at the given depth in front of the camera.</summary>
+        private float HalfHeight(float depth)
+        {
+            return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        }
+
+        /// <summary>x and y from 0 to 1 across the view, z the depth in front of the camera.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float h = HalfHeight(local.z);
+            return new Vector3(local.x / (2f * h * aspect) + 0.5f, local.y / (2f * h) + 0.5f, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float h = HalfHeight(position.z);
+            Vector3 local = new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
+        }
     }
 }
