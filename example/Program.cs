@@ -14,6 +14,8 @@ public static class Program
         PoolDemo();
         ProcDemo();
         DelayDemo();
+        UiDemo.Run();
+        LuaDemo.Run();
     }
 
     private static void Frames(int count, float dt)

@@ -23,6 +23,11 @@ namespace UnityEngine
             Console.WriteLine("Error: " + message);
         }
 
+        public static void LogError(object message, Object context)
+        {
+            Console.WriteLine("Error: " + message + " (" + context + ")");
+        }
+
         public static void LogException(Exception exception)
         {
             Console.WriteLine("Exception: " + exception);
@@ -81,7 +86,10 @@ namespace UnityEngine
             return type.IsInstanceOfType(o) ? o : null;
         }
 
-        /// <summary>A text file gives a TextAsset, a .prefab file a prefab GameObject, no file null.</summary>
+        /// <summary>
+        /// A text file gives a TextAsset, a .prefab file a prefab GameObject, a .wav file a blank
+        /// AudioClip, no file null.
+        /// </summary>
         public static Object Load(string path)
         {
             if (s_Cache.TryGetValue(path, out Object cached) && cached)
@@ -93,6 +101,10 @@ namespace UnityEngine
             if (File.Exists(basePath + ".prefab"))
             {
                 result = Prefab.Parse(File.ReadAllLines(basePath + ".prefab"));
+            }
+            else if (File.Exists(basePath + ".wav"))
+            {
+                result = new AudioClip();
             }
             else
             {
