@@ -1,0 +1,6 @@
+/// <summary>The config tables ConfigDataMgr.GetData serves.</summary>
+public enum ConfigDataType
+{
+    SkillBaseDataConfig,
+    MagicEffectBaseDataConfig,
+}
