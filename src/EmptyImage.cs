@@ -1,0 +1,6 @@
+/// <summary>
+/// A UI graphic that draws nothing; it is there to take raycasts.
+/// </summary>
+public class EmptyImage : UnityEngine.UI.Graphic
+{
+}
