@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using player;
 
 /// <summary>
 /// Engine helpers shared by the battle and UI code.
@@ -64,5 +65,36 @@ public static class UtilTools
             path = path.Replace("//", "/");
         }
         return path;
+    }
+
+    /// <summary>Draws every renderer and canvas under the object at the given sorting order.</summary>
+    public static void SetSortingOrder(GameObject obj, int order)
+    {
+        foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
+        {
+            renderer.sortingOrder = order;
+        }
+        foreach (Canvas canvas in obj.GetComponentsInChildren<Canvas>(true))
+        {
+            canvas.sortingOrder = order;
+        }
+    }
+
+    /// <summary>Restarts an effect from its beginning by turning its object off and on again.</summary>
+    public static void ReplayEffect(Transform effect)
+    {
+        effect.gameObject.SetActive(false);
+        effect.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// Loads a model by id at a position and scale; onLoaded gets it on a later frame, and the
+    /// caller creates its instance.
+    /// </summary>
+    public static void CreateModel(string idModel, Vector3 pos, float scale, Action<Model> onLoaded)
+    {
+        Model model = new Model(idModel, idModel, pos, onLoaded);
+        model.setScale(scale);
+        model.load();
     }
 }

@@ -4,7 +4,7 @@ using Utils;
 namespace battleAI
 {
     /// <summary>
-    /// Passes once the victory camp is anything other than eCampAll.
+    /// Passes once there is a victory camp (anything other than eNone).
     /// </summary>
     public class CheckVictory : AIConditionNode
     {
@@ -18,8 +18,8 @@ namespace battleAI
         public override bool check()
         {
             bool isTarget = true;
-            ECampType camp = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getVictoryCamp();
-            if (camp == ECampType.eCampAll)
+            EUserCamp camp = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getVictoryCamp();
+            if (camp == EUserCamp.eNone)
                 isTarget = false;
 
             return isTarget;

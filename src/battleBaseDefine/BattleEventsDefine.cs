@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Utils;
 using EventManager;
-using EventManager.DelegateType;
+using static EventManager.DelegateType;
 
 namespace battleBaseDefine
 {

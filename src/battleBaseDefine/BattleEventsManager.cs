@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using EventManager.DelegateType;
+using static EventManager.DelegateType;
 using SLua;
 using UnityEngine;
 using Utils;

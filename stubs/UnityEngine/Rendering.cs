@@ -99,6 +99,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material[] materials = new Material[0];
+        public int sortingOrder;
 
         public Material material
         {

@@ -48,12 +48,12 @@ namespace battleClient.magicEffect
 
         public override void onAddMagicEffect( battleServer.skill.SkillDynamicMagicEffectObject data)
         {
-            uint UUID = data.UUID;
-            uint UUIDRefSkll = data.UUIDRefSkll;
+            uint UUID = (uint)data.UUID;
+            uint UUIDRefSkll = (uint)data.UUIDRefSkll;
             int effectType = data.idMagicEffectType;
             int idPlayer = data.idPlayer;
             int[] targets = data.Targets;
-            int duration = data.Duration;
+            int duration = (int)data.Duration;
 
             for (int i = 0; i < targets.Length; ++i)
             {
@@ -117,7 +117,7 @@ namespace battleClient.magicEffect
                     _dicEffect.Remove(targets[i]);
                     if (effect != null)
                     {
-                        Destroy(effect);
+                        Object.Destroy(effect);
                     }
                 }
 
@@ -127,7 +127,7 @@ namespace battleClient.magicEffect
                     _dicEffect1.Remove(targets[i]);
                     if (effect != null)
                     {
-                        Destroy(effect);
+                        Object.Destroy(effect);
                     }
                 }
             }

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using battleBaseDefine;
 using battleServer.database;
-using battleClient.player;
+using player;
 using battleClient.playerControl;
 
 namespace battleClient.skillBehaviour

@@ -309,7 +309,7 @@ namespace battleClient.skillBehaviour
                     args.iData1 = _objSkillDyna.UUID;
                     args.iData2 = _idTarget;
                     args.skillStage = _eEffectiveStage;
-                    BattleEventID nRequestID = BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST;         //目标命中事件,由动作事件触发
+                    uint nRequestID = BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST;         //目标命中事件,由动作事件触发
                     BattleEventsManager.CallEvent(nRequestID, args);
                     if (_bCameraShake)
                     {

@@ -53,7 +53,7 @@ namespace battleClient.skillBehaviour
                 args.iData1 = this.UUIDSkill;
                 args.iData2 = _idTarget;
                 args.skillStage = ESkillStage.eEnd;
-                BattleEventID nHitEventID = BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST;         //目标命中事件,由动作事件触发
+                uint nHitEventID = BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST;         //目标命中事件,由动作事件触发
                 BattleEventsManager.CallEvent(nHitEventID, args);
             }
         }

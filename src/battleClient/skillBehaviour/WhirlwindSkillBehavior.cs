@@ -9,6 +9,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using player;
 using Utils;
 
 namespace battleClient.skillBehaviour

@@ -1,4 +1,5 @@
 using UnityEngine;
+using battleServer.skill;
 using battleBaseDefine;
 using battleClient.playerControl;
 using battleServer.player;

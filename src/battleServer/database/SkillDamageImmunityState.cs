@@ -1,4 +1,5 @@
 using UnityEngine;
+using battleServer.skill;
 using Utils;
 
 namespace battleServer.database

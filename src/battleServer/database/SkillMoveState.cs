@@ -1,4 +1,5 @@
 using UnityEngine;
+using battleServer.skill;
 using Utils;
 
 namespace battleServer.database
@@ -15,6 +16,7 @@ namespace battleServer.database
             eCloseToCastPlayer = 1, // 最终距离距施法者距离 施法距离内
             eCloseToCastArea = 2, // 最终距离距施法者距离 施法区域内
             eCastVertical = 3, // 垂直于施法方向和移动向量的方向移动
+            eCrazyDestination = 4, // along the caster's facing
         }
 
         public SkillMoveState(int uuidDynMagicEffect, int idStateType, int nLev) :

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using battleServer.skill;
 using UnityEngine;
 using battleBaseDefine;
 using Utils;
@@ -80,7 +81,7 @@ namespace battleServer.database
             _eSelectCamp = target.UserCamp;
             _firstPlayerCtrl = castCtrl;
 
-            List<int> arrSelectPlayers = castCtrl.getTargetWithCustomerCondition(splashTargetSelect);
+            int[] arrSelectPlayers = castCtrl.getTargetWithCustomerCondition(splashTargetSelect);
             foreach(int idSplashTarget in arrSelectPlayers)
             {
                 // Each splash is rounded up separately. For example, 0.4 * 25 = 10, while 0.4 * 26

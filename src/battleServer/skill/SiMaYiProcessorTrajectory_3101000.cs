@@ -1,5 +1,5 @@
 using UnityEngine;
-using EventManager.DelegateType;
+using static EventManager.DelegateType;
 using battleBaseDefine;
 
 namespace battleServer.skill

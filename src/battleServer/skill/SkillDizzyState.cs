@@ -1,4 +1,5 @@
 using UnityEngine;
+using battleServer.database;
 using battleBaseDefine;
 
 namespace battleServer.skill

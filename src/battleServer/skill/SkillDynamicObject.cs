@@ -384,7 +384,7 @@ namespace battleServer.skill
                         {
                             if (eTargetScopeType == ESKillTargetScopeType.eMulti)
                             {
-                                playerMgr.getSameCampPlayerSet((int)sourcePlayer.UserCamp, nMaxSelectPlayerCount, 
+                                playerMgr.getSameCampPlayerSet(sourcePlayer.UserCamp, nMaxSelectPlayerCount, 
                                                                 EBattlePlayerType.eNone, ref listTargets, true);
                             }
                         }
@@ -395,7 +395,7 @@ namespace battleServer.skill
                         {
                             if (eTargetScopeType == ESKillTargetScopeType.eMulti && bInfinite)
                             {
-                                playerMgr.getDifferentCampPlayerSet((int)sourcePlayer.UserCamp, nMaxSelectPlayerCount,
+                                playerMgr.getDifferentCampPlayerSet(sourcePlayer.UserCamp, nMaxSelectPlayerCount,
                                                                     EBattlePlayerType.eNone, ref listTargets, true);
                             }
                         }
@@ -431,7 +431,7 @@ namespace battleServer.skill
                     if (!actCounted.Contains(id))
                     {
                         actCounted.Add(id);
-                        SkillDynamicMagicEffectObject dynObj = magicEffectMgr.addMagicEffect(_idPlayer, _uuid, id, idMagicEffect, _nLev);
+                        int dynObj = magicEffectMgr.addMagicEffect(_idPlayer, _uuid, id, idMagicEffect, _nLev);
                     }
                 }
             }

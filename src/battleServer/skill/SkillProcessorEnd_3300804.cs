@@ -1,6 +1,6 @@
 using battleServer.skill;
 using EventManager;
-using EventManager.DelegateType;
+using static EventManager.DelegateType;
 using battleBaseDefine;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using Utils;
 using UnityEngine;
 using UI.Controller;
-using EventManager.DelegateType;
+using static EventManager.DelegateType;
 using battleServer.player;
 using battleBaseDefine;
 using battleClient.skillBehaviour;
