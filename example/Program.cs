@@ -16,6 +16,7 @@ public static class Program
         DelayDemo();
         UiDemo.Run();
         LuaDemo.Run();
+        Battle3DDemo.Run();
     }
 
     private static void Frames(int count, float dt)

@@ -170,7 +170,7 @@ public class Battle3DManager : Singleton<Battle3DManager>
     /// Called only after models exist; it resets combat time and speed, so calling it twice
     /// restarts the clock.
     /// </summary>
-    void Step3_StartBattleAI()
+    public void Step3_StartBattleAI()
     {
         // Battle physics ticks at 0.05s while running; clear() restores 0.1s, so the two must stay
         // paired.

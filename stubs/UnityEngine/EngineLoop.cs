@@ -111,6 +111,7 @@ namespace UnityEngine
             s_Tickers.Clear();
             s_FixedAccumulator = 0f;
             Time.timeScale = 1f;
+            Time.time = 0f;
         }
 
         private static bool Live(MonoBehaviour mb)
