@@ -17,6 +17,10 @@ public static class BattleScene
     public static Battle3DManager Start(params PlayerSpawnInfo[] fighters)
     {
         EngineLoop.Reset();
+        // A game makes the battle manager once; a host that starts over drops the old managers'
+        // event handlers with them.
+        battleBaseDefine.BattleEventsManager.Dispose();
+        battleBaseDefine.BattleEventsManager.clear();
         BuildScene();
         DefineLuaWindow();
         Battle3DManager battle = Singleton<Battle3DManager>.getInstance();
