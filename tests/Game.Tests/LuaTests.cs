@@ -49,8 +49,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WrongArgumentTypeIsACatchableLuaError()
+        public void LuaBuildsAndCallsBoundClassesAndCatchesAWrongArgument()
         {
+            Assert.Equal(2.5, _state.doString("local v = SkillFormula.Value() v:setParams(2.5) return v:value()", "ctor"));
+
             SortingOrderMono fx = Effect("Fx");
 
             Assert.Contains("SortingOrderMono expected, got string", (string)CallWindow("TryShow", "fx"));
