@@ -63,6 +63,12 @@ namespace UnityEngine
         {
             get { return m_Bytes; }
         }
+
+        /// <summary>The text, as Unity gives it (LevelConfigData parses it so).</summary>
+        public override string ToString()
+        {
+            return text;
+        }
     }
 
     public static class Resources

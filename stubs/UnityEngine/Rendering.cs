@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering types (Shader, Material, Texture, renderers, Mesh, MeshFilter,
-// Canvas, WrapMode): plain holders of what is set on them; nothing is drawn.
+// Canvas, WrapMode): plain holders of what is set on them; nothing is drawn. A Texture2D holds the
+// PNG or JPEG bytes it was loaded from.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,6 +39,24 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        // The encoded image (PNG or JPEG) the texture was loaded from; nothing decodes it.
+        internal byte[] m_Data;
+
+        public Texture2D(int width, int height)
+        {
+        }
+
+        /// <summary>Takes PNG or JPEG file bytes; anything else is refused and changes nothing.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            bool png = data != null && data.Length > 8 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G';
+            bool jpeg = data != null && data.Length > 3 && data[0] == 0xFF && data[1] == 0xD8 && data[2] == 0xFF;
+            if (png || jpeg)
+            {
+                m_Data = data;
+            }
+            return png || jpeg;
+        }
     }
 
     public class Material : Object
