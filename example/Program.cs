@@ -17,6 +17,7 @@ public static class Program
         UiDemo.Run();
         LuaDemo.Run();
         Battle3DDemo.Run();
+        HelpersDemo.Run();
     }
 
     private static void Frames(int count, float dt)
