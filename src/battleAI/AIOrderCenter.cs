@@ -17,16 +17,30 @@ namespace battleAI
 
         public void constructHeroCommonAIBehaviourTree(PlayerDataBase playerData)
         {
-            AIPlayerData data = new AIPlayerData(playerData);
-            AIPriorityNode root = new AIPriorityNode(data);
-            _dictTrees[playerData.idPlayer] = root;
+            _dictTrees[playerData.idPlayer] = constructCommonTree(new AIPlayerData(playerData), true);
         }
 
+        /// <summary>The hero's tree without the manual skill branch.</summary>
         public void constructMonsterCommonAIBehaviourTree(PlayerDataBase playerData)
         {
-            AIPlayerData data = new AIPlayerData(playerData);
+            _dictTrees[playerData.idPlayer] = constructCommonTree(new AIPlayerData(playerData), false);
+        }
+
+        /// <summary>
+        /// In priority order: celebrate a victory, cast the skill the player asked for, chase and
+        /// normal-attack the enemy in sight, stand by when there is none.
+        /// </summary>
+        private AIPriorityNode constructCommonTree(AIPlayerData data, bool bManualSkill)
+        {
             AIPriorityNode root = new AIPriorityNode(data);
-            _dictTrees[playerData.idPlayer] = root;
+            root.addNode(new ActionCelebrateVictory(data, new CheckVictory(data)));
+            if (bManualSkill)
+            {
+                root.addNode(new ActionCastAttemptSkill(data, new CheckAttemptSkill(data)));
+            }
+            root.addNode(new ActionChaseAndAttack(data, new CheckEnemyInSight(data, EConditionCheckType.eTrue)));
+            root.addNode(new ActionStandby(data, new CheckEnemyInSight(data, EConditionCheckType.eFalse)));
+            return root;
         }
 
         public void removeFromAIOrderCenter(int idPlayer)
