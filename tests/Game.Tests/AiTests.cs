@@ -107,9 +107,6 @@ public class AiTests
 
     private static Battle3DManager Fight(float heroX, int heroHp, int heroAtk, float monsterX, int monsterHp, int monsterAtk)
     {
-        // The engine reset makes a new battle manager whose parts register their handlers again:
-        // the last battle's must go.
-        BattleEventsManager.Dispose();
         return BattleScene.Start(
             BattleScene.Spawn(1, 31005, new Vector3(heroX, 0, 0), heroHp, heroAtk),
             BattleScene.Spawn(2, 35025, new Vector3(monsterX, 0, 0), monsterHp, monsterAtk));

@@ -92,6 +92,7 @@ public class Battle3DTests
     [Fact]
     public void FireSkillSaysWhyASkillCannotBeQueued()
     {
+        battle.AICenter.EnableAI = false;
         Assert.Equal((int)EFailReason.ePlayerDataNotExist, battle.FireSkill(999));
         Assert.Equal((int)EFailReason.eCooling, battle.FireSkill(hero.idEntity));
         BattleScene.Frames(200);
