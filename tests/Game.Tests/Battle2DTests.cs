@@ -277,7 +277,7 @@ public class Battle2DTests
         _mgr.AddMonsterPath(new[] { 3, 3 }, new[] { 2, 1 });
         HeroComponent hero = Hero(1, new Vector3(-200f, 0f, 0f), 0);
         HeroComponent turning = Hero(2, Vector3.zero, 0);
-        turning.autoAttack = false;
+        _mgr.SetHeroAutoAttack(2, false);
         turning.pos1 = Child("pos1", turning.heroObj.transform, new Vector3(0f, 10f, 0f)).gameObject;
         for (int i = 2; i <= 5; i++)
         {
@@ -301,7 +301,7 @@ public class Battle2DTests
         Assert.Equal("hit 1 2", _log[_log.Count - 1]);
 
         _mgr.targetMonsterId = 1;
-        turning.autoAttack = true;
+        _mgr.SetHeroAutoAttack(2, true);
         Frames(6);
         Assert.Equal(new[] { "fire 1 2 -1", "fire 2 1 5", "fire 1 1 -1" }, _log.FindAll(e => e.StartsWith("fire")));
         Assert.Equal(-1f, turning.towerObj.transform.localScale.x);
