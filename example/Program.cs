@@ -16,6 +16,7 @@ public static class Program
         DelayDemo();
         UiDemo.Run();
         LuaDemo.Run();
+        Battle2DDemo.Run();
         Battle3DDemo.Run();
         HelpersDemo.Run();
     }
