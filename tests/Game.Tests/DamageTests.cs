@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using battleBaseDefine;
+using battleServer.player;
+using SkillFormula;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Damage, heals, formulas, magic effects and their display, death and victory, floating numbers:
+/// a 3D battle started as the UI does, with hits sent as the skill behaviours send them.
+/// </summary>
+[Collection("Engine")]
+public class DamageTests : IDisposable
+{
+    private readonly List<string> _events = new List<string>();
+
+    public DamageTests()
+    {
+        EngineLoop.Reset();
+        BattleEventsManager.Dispose();
+    }
+
+    public void Dispose()
+    {
+        BattleEventsManager.Dispose();
+    }
+
+    private Battle3DManager Fight(params PlayerSpawnInfo[] fighters)
+    {
+        Battle3DManager battle = BattleScene.Start(fighters);
+        // The fighters are driven by the test, not by their AI.
+        battle.AICenter.EnableAI = false;
+        Listen(BattleEventID.PLAYER_HURT, "hurt", a => a.iData2 + " " + a.iData3 + (a.bData1 ? " crit" : ""));
+        Listen(BattleEventID.PLAYER_DODGE_ATTACK, "dodge", a => a.iData1.ToString());
+        Listen(BattleEventID.PLAYER_HP_UPDATE, "hp", a => a.iData1 + " " + a.fData1);
+        Listen(BattleEventID.PLAYER_DEAD, "dead", a => a.iData1.ToString());
+        Listen(BattleEventID.LAST_HIT, "lasthit", a => a.iData1.ToString());
+        Listen(BattleEventID.ADD_MAGIC_EFFECT, "add", a => a.magicDyn.idMagicEffectType.ToString());
+        // A plain hurt effect has no state and stays until the next of its type replaces it.
+        BattleEventsManager.RegisterEvent(BattleEventID.DEL_MAGIC_EFFECT, a =>
+        {
+            if (a.magicDyn.State != null)
+            {
+                _events.Add("del " + a.magicDyn.idMagicEffectType);
+            }
+        });
+        Listen(BattleEventID.PLAYER_HURT_IMMUNITY, "immune", a => a.iData1.ToString());
+        Listen(BattleEventID.INTERRUPT_PLAYER_CASTING, "interrupt", a => a.iData1.ToString());
+        Listen(BattleEventID.PLAYER_RESURRECTION, "revive", a => a.playerData.idPlayer.ToString());
+        _events.Clear();
+        return battle;
+    }
+
+    private void Listen(uint id, string name, Func<BattleEventArgs, string> text)
+    {
+        BattleEventsManager.RegisterEvent(id, a => _events.Add(name + " " + text(a)));
+    }
+
+    private List<string> Take()
+    {
+        List<string> events = new List<string>(_events);
+        _events.Clear();
+        return events;
+    }
+
+    private static PlayerSpawnInfo Spawn(int camp, int heroType, float x, int hp, int atk, int element = 0)
+    {
+        PlayerSpawnInfo info = BattleScene.Spawn(camp, heroType, new Vector3(x, 0, 0), hp, atk);
+        info.hashAttr["hero_prop"] = element.ToString();
+        return info;
+    }
+
+    private static int Skill(Battle3DManager battle, int idPlayer, int idSkillType)
+    {
+        foreach (int uuid in battle.PlayerDataMgr.getPlayerData(idPlayer).SkillList)
+        {
+            if (battle.SkillDynDataMgr.getSkillDynObj(uuid).idSkillType == idSkillType)
+            {
+                return uuid;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>A skill behaviour's hit: the end stage's magic effects on the target, resolved the next frame.</summary>
+    private static void Hit(Battle3DManager battle, int idPlayer, int idSkillType, int idTarget, int seed)
+    {
+        UnityEngine.Random.InitState(seed);
+        BattleEventArgs args = BattleEventArgs.GetOne();
+        args.iData1 = Skill(battle, idPlayer, idSkillType);
+        args.iData2 = idTarget;
+        args.skillStage = ESkillStage.eEnd;
+        BattleEventsManager.CallEvent(BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST, args, true);
+        BattleScene.Frames(1);
+    }
+
+    private static float HP(Battle3DManager battle, int idPlayer)
+    {
+        return battle.PlayerDataMgr.getPlayerData(idPlayer).getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_CURRENT_HP);
+    }
+
+    [Fact]
+    public void NativeDamageComesFromTheAttributesAndHealsRaiseHPToMax()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo healer = Spawn(1, 31006, -2, 800, 100);
+        healer.hashAttr["cur_hp"] = "780";
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90, 2);
+        Battle3DManager battle = Fight(hero, healer, monster);
+        battle.switchSkillFormula(0);
+        int m = monster.idEntity;
+
+        // Defence: armour 0 against attack 120 gives 1 + 0.05 + 20 * 0.0003 = 1.056; fire beats
+        // wind: +15% damage and +0.5 on a crit. 120 * 1.056 * 1.15 = 145.7.
+        Hit(battle, hero.idEntity, 310050, m, 0);
+        Assert.Equal(new[] { "hurt " + m + " 145", "hp " + m + " 455" }, Take());
+        // Seed 49 rolls a crit: (1.5 + 0.5) * 145.7 = 291.
+        Hit(battle, hero.idEntity, 310050, m, 49);
+        Assert.Equal(new[] { "hurt " + m + " 291 crit", "hp " + m + " 164" }, Take());
+
+        // Dodge 20000 above the hit rating: 80% miss, and seed 1 misses.
+        battle.PlayerDataMgr.getPlayerData(m).setAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_DODGE, 20000f);
+        Hit(battle, hero.idEntity, 310050, m, 1);
+        Assert.Equal(new[] { "dodge " + m }, Take());
+        Assert.Equal(164f, HP(battle, m));
+
+        // The heal skill's end stage heals its caster 100 * 0.5 = 50, as a negative hurt, up to max.
+        BattleEventArgs args = BattleEventArgs.GetOne();
+        args.iData1 = Skill(battle, healer.idEntity, 310061);
+        BattleEventsManager.CallEvent(BattleEventID.SKILL_END_REQUEST, args, true);
+        BattleScene.Frames(1);
+        Assert.Equal(new[] { "hurt " + healer.idEntity + " -50", "add 1310061", "hp " + healer.idEntity + " 800" }, Take());
+    }
+
+    [Fact]
+    public void FormulaDamageIsAttackTimesItsFactorTrees()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 60);
+        Battle3DManager battle = Fight(hero, monster);
+        Formula formula = battle.SkillFormula;
+        int m = monster.idEntity;
+
+        // No trees: every factor is 1, so the damage is attack times the coefficient 1.
+        Hit(battle, hero.idEntity, 310050, m, 0);
+        Assert.Equal("hurt " + m + " 120", Take()[0]);
+
+        // A crit factor built in Lua (a Lua number arrives as a double) and a final touch tree:
+        // clamp(attacker attack / defender attack, 0.5, 1.5) = clamp(2, 0.5, 1.5).
+        object critNode = sluaAux.luaSvrManager.getInstance().luaSvr.luaState.doString(
+            "local v = SkillFormula.Value()\nv:setParams(...)\nreturn v", "crit", 1.5);
+        formula.setCritFactor((FormulaNodeBase)critNode);
+        formula.setFinalTouchFactor(Node(formula, "Clamp",
+            Node(formula, "Divide", Node(formula, "GetProperty", Val(formula, 0), Val(formula, 102)),
+                Node(formula, "GetProperty", Val(formula, 1), Val(formula, 102))),
+            Val(formula, 0.5f), Val(formula, 1.5f)));
+        Hit(battle, hero.idEntity, 310050, m, 0);
+        Assert.Equal(new[] { "hurt " + m + " 270 crit", "hp " + m + " 210" }, Take());
+
+        // A hit factor below 1 misses.
+        formula.setHitChanceFactor(Val(formula, 0.5f));
+        Hit(battle, hero.idEntity, 310050, m, 0);
+        Assert.Equal(new[] { "dodge " + m }, Take());
+    }
+
+    private static FormulaNodeBase Val(Formula formula, float value)
+    {
+        Value node = (Value)formula.create("Value");
+        node.setParams(new object[] { (double)value });
+        return node;
+    }
+
+    private static FormulaNodeBase Node(Formula formula, string name, params FormulaNodeBase[] operands)
+    {
+        FormulaNodeBase node = formula.create(name);
+        foreach (FormulaNodeBase operand in operands)
+        {
+            node.addCalcNode(operand);
+        }
+        return node;
+    }
+
+    /// <summary>Counts its runs, to see which statements a node runs.</summary>
+    private class Statement : FormulaNodeBase
+    {
+        public int runs;
+
+        public override void execute()
+        {
+            runs++;
+        }
+    }
+
+    [Fact]
+    public void FormulaNodesComputeTheirValues()
+    {
+        Formula f = new Formula();
+        f.START_DEBUG_DATA();
+        f.debugSetAttackerParams(102, 120f);
+        f.debugSetDefenderParams(102, 60f);
+        f.debugSetCounterType(1);
+
+        Assert.Equal(9f, Node(f, "Add", Val(f, 2), Val(f, 3), Val(f, 4)).value());
+        Assert.Equal(5f, Node(f, "Subtract", Val(f, 10), Val(f, 3), Val(f, 2)).value());
+        Assert.Equal(24f, Node(f, "Multiply", Val(f, 2), Val(f, 3), Val(f, 4)).value());
+        Assert.Equal(4.5f, Node(f, "Divide", Val(f, 9), Val(f, 2)).value());
+        Assert.Equal(2.5f, Node(f, "Abs", Val(f, -2.5f)).value());
+        Assert.Equal(2f, Node(f, "Floor", Val(f, 2.7f)).value());
+        Assert.Equal(3f, Node(f, "Ceil", Val(f, 2.2f)).value());
+        Assert.Equal(3f, Node(f, "Clamp", Val(f, 5), Val(f, 0), Val(f, 3)).value());
+        Assert.Equal(0f, Node(f, "Clamp", Val(f, -1), Val(f, 0), Val(f, 3)).value());
+        Assert.Equal(7f, Node(f, "If", Val(f, 1), Val(f, 7), Val(f, 8)).value());
+        Assert.Equal(8f, Node(f, "If", Val(f, 0), Val(f, 7), Val(f, 8)).value());
+        Assert.Equal(120f, Node(f, "GetProperty", Val(f, 0), Val(f, 102)).value());
+        Assert.Equal(60f, Node(f, "GetProperty", Val(f, 1), Val(f, 102)).value());
+        Assert.Equal(0f, Node(f, "GetProperty", Val(f, 0), Val(f, 999)).value());
+        Assert.Equal(9f, Node(f, "RootNode", Node(f, "Add", Val(f, 4), Val(f, 5)), Val(f, 1)).value());
+        Assert.Equal(1f, f.create("AtkCounterDef").value());
+        Assert.Equal(0f, f.create("DefCounterAtk").value());
+        f.debugSetCounterType(2);
+        Assert.Equal(0f, f.create("AtkCounterDef").value());
+        Assert.Equal(1f, f.create("DefCounterAtk").value());
+        Assert.Null(f.create("Max"));
+
+        Lookup lookup = (Lookup)Node(f, "Lookup", Val(f, 2));
+        lookup.setParams(new object[] { 10.0, 20.0, 30.0 });
+        Assert.Equal(30f, lookup.value());
+        Lookup outside = (Lookup)Node(f, "Lookup", Val(f, 3));
+        outside.setParams(new object[] { 10.0, 20.0, 30.0 });
+        Assert.Equal(0f, outside.value());
+
+        // Random nodes draw anew at each read, repeatably from a seed.
+        RandomInt dice = (RandomInt)f.create("RandomInt");
+        dice.setParams(new object[] { 1.0, 7.0 });
+        FormulaNodeBase unit = f.create("Random01");
+        UnityEngine.Random.InitState(5);
+        float[] first = { dice.value(), dice.value(), unit.value() };
+        UnityEngine.Random.InitState(5);
+        Assert.Equal(first, new[] { dice.value(), dice.value(), unit.value() });
+        Assert.All(new[] { first[0], first[1] }, v => Assert.True(v >= 1 && v < 7 && v == Mathf.Floor(v)));
+        Assert.InRange(first[2], 0f, 1f);
+
+        // Statements: If runs the one its condition picks, a sequence runs all in order, and the
+        // formula runs the counter factor's statements.
+        Statement yes = new Statement(), no = new Statement(), after = new Statement();
+        FormulaNodeBase choice = Node(f, "If", Val(f, 0));
+        choice.addExecNode(yes);
+        choice.addExecNode(no);
+        FormulaNodeBase sequence = f.create("Sequence");
+        sequence.addExecNode(choice);
+        sequence.addExecNode(after);
+        FormulaNodeBase root = f.create("RootNode");
+        root.addExecNode(sequence);
+        f.setCounterFactor(root);
+        f.END_DEBUG_DATA();
+        Assert.Equal(new[] { 0, 1, 1 }, new[] { yes.runs, no.runs, after.runs });
+        Assert.Equal(0f, sequence.value());
+    }
+
+    [Fact]
+    public void DeathRemovesTheFighterAndOneCampLeftWins()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 1000);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int m = monster.idEntity;
+        battle.MagicEffectDataMgr.addMagicEffect(hero.idEntity, Skill(battle, hero.idEntity, 310051), m, 1390884, 1);
+        BattleScene.Frames(1);
+        Take();
+
+        Hit(battle, hero.idEntity, 310050, m, 0);
+        Assert.Equal(new[] { "hurt " + m + " 1000", "hp " + m + " 0", "del 1390884", "dead " + m, "lasthit " + m }, Take());
+        Assert.Contains("PlayerDead(" + m + ")", BattleScene.LuaCalls());
+        Assert.NotNull(battle.BattlePlayerMgr.getPlayerTrfm(m));
+
+        BattleScene.Frames(32);
+        Assert.Null(battle.PlayerDataMgr.getPlayerData(m));
+        Assert.Null(battle.BattlePlayerMgr.getPlayerTrfm(m));
+        Assert.Contains("VictoryOrFailed(1)", BattleScene.LuaCalls());
+    }
+}
