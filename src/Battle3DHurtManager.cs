@@ -674,6 +674,7 @@ public class Battle3DHurtManager:Utils.Singleton<Battle3DHurtManager>
 		// A positive value is damage, typed by the attacker's camp and skill kind; zero or
 		// negative is a heal. Crit then overrides all of these, heal included.
 		if(_Hurt > 0){
+			StartCoroutine(RolePlayAttackedColor(_idTarget));
 			PlayerDataBase _playerD = Battle3DManager.getInstance().PlayerDataMgr.getPlayerData(_idPlayer);
 			if(_playerD!=null){
 				if(_playerD.UserCamp == EUserCamp.eCamp1)

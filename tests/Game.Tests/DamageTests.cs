@@ -280,4 +280,217 @@ public class DamageTests : IDisposable
         Assert.Null(battle.BattlePlayerMgr.getPlayerTrfm(m));
         Assert.Contains("VictoryOrFailed(1)", BattleScene.LuaCalls());
     }
+
+    [Fact]
+    public void MagicEffectsBlockOrdersTickAndExpireWhereTheChecksAllow()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 39088, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int h = hero.idEntity, m = monster.idEntity;
+        int skill = Skill(battle, h, 390881);
+        PlayerDataBase target = battle.PlayerDataMgr.getPlayerData(m);
+
+        // The state skill's hit freezes (all orders blocked, casting interrupted), poisons (a DOT
+        // of 20 every 0.5 s), binds and speeds up its target.
+        Hit(battle, h, 390881, m, 0);
+        Assert.Subset(new HashSet<string>(Take()), new HashSet<string> { "interrupt " + m, "add 1390881", "add 1390882", "add 1390883", "add 1390884" });
+        Assert.Equal(15, target.InvalidOrder);
+        Assert.False(target.canMove() || target.canUseSkillAttack() || target.canUseNormalAttack());
+        Assert.Equal(1.5f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
+        BattleScene.Frames(11);
+        Assert.Equal(new[] { "hurt " + m + " 20", "hp " + m + " 580" }, Take());
+
+        // Each ends after its time and gives back what it took.
+        BattleScene.Frames(30);
+        List<string> events = Take();
+        Assert.Subset(new HashSet<string>(events), new HashSet<string> { "del 1390881", "del 1390882", "del 1390883", "del 1390884" });
+        Assert.Equal(0, target.InvalidOrder);
+        Assert.Equal(1f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
+        Assert.True(HP(battle, m) <= 540f);
+
+        // Damage immunity absorbs a hit; a taunt turns the target on the caster; a conjure summons a
+        // unit of the caster's camp.
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390886, 1);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390896, 1);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390897, 1);
+        Hit(battle, m, 350250, h, 0);
+        Assert.Contains("immune " + h, Take());
+        Assert.Equal(800f, HP(battle, h));
+        Assert.Equal(h, battle.ThreatDataMgr.getFirstTarget(m));
+        PlayerDataBase summon = battle.PlayerDataMgr.PlayerDatas.Find(p => p.PlayerType == EBattlePlayerType.eSummoned);
+        Assert.Equal(EUserCamp.eCamp1, summon.UserCamp);
+
+        // A boss rejects stun only; a fighter immune to control rejects every control state.
+        BattleMonsterData boss = new BattleMonsterData(IDGenerator.idMonsterGenerator());
+        boss.isBoss = true;
+        battle.PlayerDataMgr.addPlayerData(boss);
+        Assert.Equal(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, boss.idPlayer, 1390880, 1));
+        Assert.NotEqual(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, boss.idPlayer, 1390883, 1));
+        target.ImmuneCtrl = true;
+        Assert.Equal(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390881, 1));
+        Assert.Equal(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390890, 1));
+        Assert.NotEqual(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390882, 1));
+    }
+
+    [Fact]
+    public void TheSevenStatesChangeHitsHPAndTargeting()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int h = hero.idEntity, m = monster.idEntity;
+        int skill = Skill(battle, h, 310051);
+        Action<int, int> add = (idTarget, idEffect) =>
+        {
+            battle.MagicEffectDataMgr.addMagicEffect(h, skill, idTarget, idEffect, 1);
+            BattleScene.Frames(1);
+            Take();
+        };
+        PlayerDataBase heroData = battle.PlayerDataMgr.getPlayerData(h);
+        PlayerDataBase monsterData = battle.PlayerDataMgr.getPlayerData(m);
+
+        // The holder's hits deal 50% more; half of each hit on a deflecting holder goes back.
+        add(h, 1390904);
+        add(m, 1390903);
+        Hit(battle, h, 310050, m, 0);
+        Assert.Equal(new[] { "hurt " + h + " 90", "hurt " + m + " 90", "hp " + h + " 710", "hp " + m + " 510" }, Take());
+        BattleScene.Frames(40);
+
+        // Half the damage taken while the state lasts comes back as HP when it ends; a ghost
+        // cannot be selected.
+        add(m, 1390906);
+        add(m, 1390905);
+        Assert.False(monsterData.canBeSelected());
+        Hit(battle, h, 310050, m, 0);
+        Take();
+        BattleScene.Frames(40);
+        Assert.Subset(new HashSet<string>(Take()), new HashSet<string> { "hurt " + m + " -60", "hp " + m + " 450" });
+        Assert.True(monsterData.canBeSelected());
+
+        // A fixed heal of 30 every 0.5 s.
+        add(h, 1390902);
+        BattleScene.Frames(11);
+        Assert.Equal(new[] { "hurt " + h + " -30", "hp " + h + " 740" }, Take());
+        BattleScene.Frames(40);
+
+        // A fatal hit on a reviving holder leaves it dead but counted; 1 s later it has 200 HP.
+        add(h, 1390901);
+        heroData.setAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_CURRENT_HP, 50f);
+        Hit(battle, m, 350250, h, 0);
+        Assert.True(heroData.isDead());
+        Assert.False(battle.PlayerDataMgr.isOnlyOneCampAliveLeft());
+        Assert.DoesNotContain("dead " + h, Take());
+        BattleScene.Frames(21);
+        Assert.False(heroData.isDead());
+        Assert.Equal(200f, HP(battle, h));
+        Assert.Subset(new HashSet<string>(Take()), new HashSet<string> { "revive " + h, "hp " + h + " 200", "del 1390901" });
+
+        // The holder's hit that leaves its target at 100 HP or less takes all of it.
+        add(h, 1390900);
+        monsterData.setAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_CURRENT_HP, 200f);
+        Hit(battle, h, 310050, m, 0);
+        Assert.Equal(new[] { "hurt " + m + " 200", "hp " + m + " 0" }, Take().GetRange(0, 2));
+    }
+
+    [Fact]
+    public void MagicEffectsAreShownOnTheirTargetsAndRemoved()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 39088, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int h = hero.idEntity, m = monster.idEntity;
+        int skill = Skill(battle, h, 390881);
+        Transform target = battle.BattlePlayerMgr.getPlayerTrfm(m);
+        Transform model = battle.BattlePlayerMgr.getPlayerCtrl(m).objPlayerModel.transform;
+
+        // The classes the hero's Lua table names: frozen and poison looks (each a DebuffEffect on
+        // the model), a jump that lifts the target and brings it back, an effect at a bind point.
+        Hit(battle, h, 390881, m, 0);
+        Assert.NotNull(model.Find("bingdong(Clone)"));
+        Assert.NotNull(model.Find("bp_body/zhongdu(Clone)"));
+        Assert.NotNull(model.Find("bp_body/bp_body_jiasu(Clone)"));
+        Assert.NotNull(model.GetComponent<battleClient.playerControl.DebuffEffect>());
+        Assert.InRange(target.position.z, 0.5f, 1.5f);
+        BattleScene.Frames(8);
+        Assert.Equal(new Vector3(1, 0, 0), target.position);
+        BattleScene.Frames(40);
+        Assert.Null(model.Find("bingdong(Clone)"));
+        Assert.Null(model.Find("bp_body/zhongdu(Clone)"));
+        Assert.Null(model.Find("bp_body/bp_body_jiasu(Clone)"));
+
+        // The classes the states give: stun over the head, a knock-back of 3 away from the caster,
+        // a damage immunity that scales its holder by 1.5.
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390880, 1);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390885, 1);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390886, 1);
+        BattleScene.Frames(12);
+        Assert.NotNull(model.Find("bp_overhead/bp_overhead_xuanyun(Clone)"));
+        Assert.Equal(new Vector3(4, 0, 0), target.position);
+        Assert.Equal(Vector3.one * 1.5f, battle.BattlePlayerMgr.getPlayerTrfm(h).localScale);
+        BattleScene.Frames(60);
+        Assert.Null(model.Find("bp_overhead/bp_overhead_xuanyun(Clone)"));
+        Assert.Equal(Vector3.one, battle.BattlePlayerMgr.getPlayerTrfm(h).localScale);
+    }
+
+    /// <summary>A floating number in play (an idle one is parked far away), by its text or name.</summary>
+    private static Transform Shown(string text)
+    {
+        foreach (Text t in GameObject.Find("Scene/World/HurtRoot").GetComponentsInChildren<Text>())
+        {
+            if ((t.text == text || t.name == text) && t.transform.localPosition.x < 5000f)
+            {
+                return t.transform;
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void HitsFloatPooledNumbersOneAtATimeAndTintTheTarget()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int h = hero.idEntity, m = monster.idEntity;
+        Material skin = new Material((Shader)null);
+        battle.BattlePlayerMgr.getPlayerCtrl(m).objPlayerModel.AddComponent<SkinnedMeshRenderer>().materials = new[] { skin };
+
+        // A hit shows "-120" above the target, which is tinted dark red for 0.2 s.
+        Hit(battle, h, 310050, m, 0);
+        Transform number = Shown("-120");
+        Assert.NotNull(number);
+        Assert.Equal(new Color(0.2f, 0f, 0f), skin.color);
+        float y = number.localPosition.y;
+        BattleScene.Frames(8);
+        Assert.Equal(Color.white, skin.color);
+        // It rises and fades for 0.8 s, then goes back to its pool.
+        Assert.True(number.localPosition.y > y && number.GetComponent<CanvasGroup>().alpha < 1f);
+        BattleScene.Frames(9);
+        Assert.Null(Shown("-120"));
+        Assert.Equal(1f, number.GetComponent<CanvasGroup>().alpha);
+
+        // A heal and a crit on one fighter: the second number waits 0.15 s.
+        BattleEventArgs heal = BattleEventArgs.GetOne();
+        heal.iData1 = h;
+        heal.iData2 = m;
+        heal.iData3 = -50;
+        BattleEventsManager.CallEvent(BattleEventID.PLAYER_HURT, heal, true);
+        battle.SkillFormula.setCritFactor(Val(battle.SkillFormula, 1.5f));
+        Hit(battle, h, 310050, m, 0);
+        Assert.NotNull(Shown("+50"));
+        BattleScene.Frames(2);
+        Assert.Null(Shown("暴击  -180"));
+        BattleScene.Frames(2);
+        Assert.NotNull(Shown("暴击  -180"));
+
+        // A miss grows threefold as it fades, then goes back too.
+        BattleEventArgs miss = BattleEventArgs.GetOne();
+        miss.iData1 = m;
+        BattleEventsManager.CallEvent(BattleEventID.PLAYER_DODGE_ATTACK, miss, true);
+        BattleScene.Frames(10);
+        Assert.InRange(Shown("MissText(Clone)").localScale.x, 1.5f, 3f);
+        BattleScene.Frames(15);
+        Assert.Null(Shown("MissText(Clone)"));
+    }
 }
