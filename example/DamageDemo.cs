@@ -13,8 +13,6 @@ public static class DamageDemo
     public static void Run()
     {
         Console.WriteLine("== Damage: hero 39088 (camp 1) against monster 35025 (camp 2), native formula");
-        // A fresh game: the handlers of the battles run before are dropped with their managers.
-        BattleEventsManager.Dispose();
         BattleScene.Print = false;
         PlayerSpawnInfo hero = BattleScene.Spawn(1, 39088, new Vector3(-1, 0, 0), 800, 150);
         hero.idModel = 31005;

@@ -18,6 +18,7 @@ public static class Program
         LuaDemo.Run();
         Battle2DDemo.Run();
         Battle3DDemo.Run();
+        DamageDemo.Run();
         HelpersDemo.Run();
     }
 

@@ -12,19 +12,13 @@ using Xunit;
 /// a 3D battle started as the UI does, with hits sent as the skill behaviours send them.
 /// </summary>
 [Collection("Engine")]
-public class DamageTests : IDisposable
+public class DamageTests
 {
     private readonly List<string> _events = new List<string>();
 
     public DamageTests()
     {
         EngineLoop.Reset();
-        BattleEventsManager.Dispose();
-    }
-
-    public void Dispose()
-    {
-        BattleEventsManager.Dispose();
     }
 
     private Battle3DManager Fight(params PlayerSpawnInfo[] fighters)
