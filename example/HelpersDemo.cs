@@ -62,32 +62,9 @@ public static class HelpersDemo
         File.WriteAllBytes(dir + "/Icon/player-2.png", s_png);
         File.WriteAllText(dir + "/Icon/IconConfig.ini", "[IconList]\nplayer-2=http://127.0.0.1:9/old.png\n");
 
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        int served = 0;
-        using (HttpListener server = new HttpListener())
+        using (PngServer server = new PngServer(s_png))
         {
-            server.Prefixes.Add(root);
-            server.Start();
-            Task.Run(async () =>
-            {
-                // Ends when the listener is closed.
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = await server.GetContextAsync();
-                        Interlocked.Increment(ref served);
-                        context.Response.OutputStream.Write(s_png, 0, s_png.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            });
+            string root = server.Root;
 
             GameHeadLoader loader = new GameObject("HeadLoader").AddComponent<GameHeadLoader>();
             RawImage head = new GameObject("Head1").AddComponent<RawImage>();
@@ -98,17 +75,17 @@ public static class HelpersDemo
                 Thread.Sleep(5);
             }
             Console.WriteLine("player-1: downloaded = {0}, saved png = {1} bytes, requests = {2}", head.texture != null,
-                new FileInfo(dir + "/Icon/player-1.png").Length, served);
+                new FileInfo(dir + "/Icon/player-1.png").Length, server.Served);
             Console.WriteLine("IconConfig.ini now:\n  " + File.ReadAllText(dir + "/Icon/IconConfig.ini").TrimEnd().Replace("\n", "\n  "));
 
             RawImage again = new GameObject("Head1b").AddComponent<RawImage>();
             loader.LoadHead(root + "player-1.png", again, "player-1");
-            Console.WriteLine("player-1 again: same texture from memory = {0}, requests = {1}", again.texture == head.texture, served);
+            Console.WriteLine("player-1 again: same texture from memory = {0}, requests = {1}", again.texture == head.texture, server.Served);
 
             RawImage old = new GameObject("Head2").AddComponent<RawImage>();
             loader.LoadHead("http://127.0.0.1:9/old.png", old, "player-2");
             Frames(2, 0.02f);
-            Console.WriteLine("player-2: read from its png on disk = {0}, requests = {1}", old.texture != null, served);
+            Console.WriteLine("player-2: read from its png on disk = {0}, requests = {1}", old.texture != null, server.Served);
         }
         Directory.Delete(dir, true);
     }

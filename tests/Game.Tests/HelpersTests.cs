@@ -57,32 +57,9 @@ public class HelpersTests
     public void HeadIsDownloadedSavedRecordedThenServedFromMemory()
     {
         string dir = freshDataPath();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        int served = 0;
-        using (HttpListener server = new HttpListener())
+        using (PngServer server = new PngServer(s_png))
         {
-            server.Prefixes.Add(root);
-            server.Start();
-            Task.Run(async () =>
-            {
-                // Ends when the listener is closed.
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = await server.GetContextAsync();
-                        served++;
-                        context.Response.OutputStream.Write(s_png, 0, s_png.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            });
+            string root = server.Root;
             GameHeadLoader loader = new GameObject("HeadLoader").AddComponent<GameHeadLoader>();
             RawImage head = new GameObject("Head").AddComponent<RawImage>();
             loader.LoadHead(root + "a.png", head, "p1");
@@ -98,7 +75,7 @@ public class HelpersTests
             loader.LoadHead(root + "b.png", again, "p1");
             stepUntil(() => again.texture != head.texture);
             Assert.Equal("[IconList]\np1=" + root + "b.png\n", File.ReadAllText(dir + "/Icon/IconConfig.ini"));
-            Assert.Equal(2, served);
+            Assert.Equal(2, server.Served);
         }
         Directory.Delete(dir, true);
     }
