@@ -58,6 +58,7 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                TriggerContacts.Step();
             }
 
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())

@@ -1,5 +1,7 @@
 // Stand-in for Unity's physics types: Collider, BoxCollider and Rigidbody hold their settings and a
-// box gives its world bounds; Physics.Raycast hits the ground plane y = 0; LayerMask names layers.
+// box gives its world bounds; colliders whose world bounds overlap get OnTriggerEnter/OnTriggerExit
+// (TriggerContacts, run by the engine loop after FixedUpdate); Physics.Raycast hits the ground plane
+// y = 0; LayerMask names layers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -98,6 +100,86 @@ namespace UnityEngine
         public static int NameToLayer(string layerName)
         {
             return s_Layers.TryGetValue(layerName, out int layer) ? layer : -1;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Trigger contacts, checked after each FixedUpdate: two colliders of different objects whose
+    /// world bounds overlap touch when either has a Rigidbody on its object or a parent (as Unity
+    /// needs for any contact). isTrigger is not asked for, since a plain-text prefab cannot set it.
+    /// A pair that starts touching sends OnTriggerEnter(other) to the MonoBehaviours of both objects,
+    /// one that stops touching OnTriggerExit(other); a pair whose object is gone is dropped silently.
+    /// </summary>
+    internal static class TriggerContacts
+    {
+        private static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        internal static void Step()
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (GameObject root in EngineLoop.s_Roots.ToArray())
+            {
+                foreach (GameObject go in EngineLoop.ActiveSubtree(root))
+                {
+                    colliders.AddRange(go.GetComponents<Collider>());
+                }
+            }
+            HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i];
+                    Collider b = colliders[j];
+                    if (a.gameObject != b.gameObject && (HasBody(a) || HasBody(b)) && Overlap(a.bounds, b.bounds))
+                    {
+                        touching.Add(s_Touching.Contains((b, a)) ? (b, a) : (a, b));
+                    }
+                }
+            }
+            foreach ((Collider a, Collider b) in s_Touching)
+            {
+                if (!touching.Contains((a, b)) && colliders.Contains(a) && colliders.Contains(b))
+                {
+                    Send(a, b, "OnTriggerExit");
+                }
+            }
+            HashSet<(Collider, Collider)> before = s_Touching;
+            s_Touching = touching;
+            foreach ((Collider a, Collider b) in touching)
+            {
+                if (!before.Contains((a, b)))
+                {
+                    Send(a, b, "OnTriggerEnter");
+                }
+            }
+        }
+
+        private static bool HasBody(Collider c)
+        {
+            return c.GetComponentInParent<Rigidbody>() != null;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 d = a.center - b.center;
+            Vector3 reach = (a.size + b.size) * 0.5f;
+            return Mathf.Abs(d.x) < reach.x && Mathf.Abs(d.y) < reach.y && Mathf.Abs(d.z) < reach.z;
+        }
+
+        private static void Send(Collider a, Collider b, string message)
+        {
+            foreach (MonoBehaviour mb in a.GetComponents<MonoBehaviour>())
+            {
+                mb.SendMessageInternal(message, b);
+            }
+            foreach (MonoBehaviour mb in b.GetComponents<MonoBehaviour>())
+            {
+                mb.SendMessageInternal(message, a);
+            }
         }
     }
 }
