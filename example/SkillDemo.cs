@@ -48,7 +48,7 @@ public static class SkillDemo
                 {
                     Console.WriteLine("hero {0} casts {1} ({2}):", hero, skill.idSkillType, battle.SkillBehaviourMgr2.getSkillBehaviourObjectByUUID(uuid).GetType().Name);
                     SkillBehaviourBase.sendSkillNextStageReqStatic(uuid);
-                    BattleScene.Frames(70);
+                    BattleScene.Frames(90);
                 }
             }
             foreach (PlayerDataBase p in battle.PlayerDataMgr.PlayerDatas)

@@ -253,4 +253,193 @@ public class SkillTests : IDisposable
         Assert.Equal(new[] { a }, Of(Released, spin));
         Assert.Contains(BattleEventID.SKILL_END, _events.Where(e => e.Item2 == spin).Select(e => e.Item1));
     }
+
+    [Fact]
+    public void ProjectilesFlyToTheirTargetsAndReportTheirHits()
+    {
+        // 31010's three enemies stand on the lines of its fan: -20, +20 and 0 degrees.
+        Vector3 left = Quaternion.Euler(0, -20, 0) * new Vector3(0, 0, 4);
+        PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31010, Vector3.zero), SkillDemo.Fighter(2, 35025, left),
+            SkillDemo.Fighter(2, 35025, new Vector3(-left.x, 0, left.z)), SkillDemo.Fighter(2, 35025, new Vector3(0, 0, 5.5f)),
+            SkillDemo.Fighter(1, 31012, Lane), SkillDemo.Fighter(2, 35025, Lane + A), SkillDemo.Fighter(2, 35025, Lane + B));
+        int[] fan = { f[1].idPlayer, f[2].idPlayer, f[3].idPlayer };
+        int a = f[5].idPlayer;
+        int b = f[6].idPlayer;
+        int multi = Skill(f[0], 3101001);
+        int bolt = Skill(f[0], 3101000);
+        int volley = Skill(f[0], 3101003);
+        int loop = Skill(f[4], 3101200);
+        int bounce = Skill(f[4], 3101201);
+        int hook = Skill(f[4], 3101202);
+
+        Cast(90, multi, loop);
+        Assert.Equal(fan.OrderBy(id => id), Of(Hit, multi).OrderBy(id => id));
+        Assert.Equal(new[] { a, a }, Of(Hit, loop));
+
+        // The bolt's hit takes effect at the trajectory stage; the passive follows the normal
+        // attack's hit on the same fighter.
+        Cast(90, bolt, bounce);
+        int target = _battle.SkillBehaviourMgr2.getSkillBehaviourObjectByUUID(bolt).idTarget;
+        Assert.Contains(target, fan);
+        Assert.Equal(new[] { target }, Of(Hit, bolt, ESkillStage.eTrajectory));
+        Assert.Equal(new[] { target }, Of(Hit, Skill(f[0], 3101002)));
+        Assert.Equal(new[] { a, b, a }, Of(Hit, bounce));
+
+        Cast(90, volley, hook);
+        Assert.Equal(3, Of(Hit, volley).Length);
+        Assert.Single(Of(Hit, volley).Distinct());
+        Assert.Equal(new[] { a }, Of(Hit, hook));
+        Vector3 pulledTo = Trfm(f[4]).position + Trfm(f[4]).forward * 1.5f;
+        Assert.True(Vector3.Distance(pulledTo, Trfm(f[5]).position) < 0.01f);
+        Assert.Equal(Stages, _events.Where(e => e.Item2 == hook && e.Item1 <= BattleEventID.SKILL_END).Select(e => e.Item1));
+    }
+
+    [Fact]
+    public void MovementSkillsMoveTheCasterAndHitOnTheWay()
+    {
+        PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31002, Vector3.zero), SkillDemo.Fighter(2, 35025, A), SkillDemo.Fighter(2, 35025, B),
+            SkillDemo.Fighter(1, 33008, Lane), SkillDemo.Fighter(2, 35025, Lane + A), SkillDemo.Fighter(2, 35025, Lane + B));
+        PlayerDataBase hero = f[0];
+        PlayerDataBase cutter = f[3];
+        int a = f[1].idPlayer;
+        int a2 = f[4].idPlayer;
+        int b2 = f[5].idPlayer;
+        int twice = Skill(hero, 3100200);
+        int cuts = Skill(cutter, 3300801);
+
+        // Two keys of the clip, two hits; three cuts from enemy to enemy, the cutter hidden between.
+        Cast(0, twice, cuts);
+        for (int i = 0; i < 40 && Of(Hit, cuts).Length == 0; i++)
+        {
+            BattleScene.Frames(1);
+        }
+        Assert.False(Ctrl(cutter).objPlayerModel.activeSelf);
+        BattleScene.Frames(30);
+        Assert.Equal(new[] { a, a }, Of(Hit, twice));
+        Assert.Equal(new[] { a2, b2, a2 }, Of(Hit, cuts));
+        Assert.True(Ctrl(cutter).objPlayerModel.activeSelf);
+        Assert.Equal(2, Vector3.Distance(Trfm(cutter).position, Trfm(f[4]).position), 3);
+
+        // The blink lands 2 short of its target; the buff hits its caster.
+        int buff = Skill(cutter, 3300802);
+        Cast(60, Skill(hero, 3100201), buff);
+        Assert.Equal(2, Vector3.Distance(Trfm(hero).position, A), 3);
+        Assert.Equal(new[] { cutter.idPlayer }, Of(Hit, buff));
+
+        // The dash runs 8 ahead through the monster; the switch walks its stages and goes idle.
+        Vector3 from = Trfm(hero).position;
+        int dash = Skill(hero, 3100202);
+        int toggle = Skill(cutter, 3300804);
+        Cast(60, dash, toggle);
+        Assert.Equal(8, Vector3.Distance(from, Trfm(hero).position), 3);
+        Assert.Equal(new[] { a }, Of(Hit, dash));
+        Assert.Equal(Stages, _events.Where(e => e.Item2 == toggle && e.Item1 <= BattleEventID.SKILL_END).Select(e => e.Item1));
+        Assert.Equal(EBattlePlayerActionState.eIdle, Ctrl(cutter).ActionState);
+
+        // The leap lands 1 short of its target.
+        int leap = Skill(hero, 3100203);
+        Cast(60, leap);
+        int target = _battle.SkillBehaviourMgr2.getSkillBehaviourObjectByUUID(leap).idTarget;
+        Assert.Equal(new[] { target }, Of(Hit, leap));
+        Assert.Equal(1, Vector3.Distance(Trfm(hero).position, _battle.BattlePlayerMgr.getPlayerTrfm(target).position), 3);
+    }
+
+    [Fact]
+    public void RangeIndicatorDrawsTheSkillAreaUnderTheCasterUntilHidden()
+    {
+        PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 39001, Vector3.zero), SkillDemo.Fighter(2, 35025, new Vector3(0, 0, 1.8f)));
+        Transform caster = Trfm(f[0]);
+        Action<int, bool> show = (type, on) =>
+        {
+            BattleEventArgs args = BattleEventArgs.GetOne();
+            args.iData1 = type == 0 ? 0 : _battle.SkillDynDataMgr.createSkillDynObject(f[0].idPlayer, type, 1);
+            args.iData2 = f[0].idPlayer;
+            args.iData3 = 0;
+            args.bData1 = on;
+            args.color1 = Color.green;
+            BattleEventsManager.CallEvent(BattleEventID.SHOW_SKILL_RANG_AREA, args, true);
+            BattleScene.Frames(1);
+        };
+        Func<Transform> drawn = () => caster.Find("skillRangeAreaDraw");
+
+        // 3101001, a 60 degree sector of radius 6: an arc 2 degrees a step, turned back by half.
+        show(3101001, true);
+        Mesh mesh = drawn().GetComponent<MeshFilter>().mesh;
+        Assert.Equal(31, mesh.vertices.Length);
+        Assert.Equal(90, mesh.triangles.Length);
+        Assert.Equal(Quaternion.AngleAxis(60, Vector3.up) * new Vector3(0, 0, 6), mesh.vertices[30]);
+        Assert.Equal(330, drawn().localEulerAngles.y, 3);
+        Assert.Equal(Color.green, drawn().GetComponent<MeshRenderer>().sharedMaterial.color);
+        show(0, false);
+        Assert.Null(drawn());
+
+        // 3100300, a 3 x 4 box: a six-point strip whose last 1.5 is a band, centred sideways.
+        show(3100300, true);
+        mesh = drawn().GetComponent<MeshFilter>().mesh;
+        Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(3, 0, 2.5f), new Vector3(3, 0, 4), new Vector3(0, 0, 4), new Vector3(0, 0, 2.5f) }, mesh.vertices);
+        Assert.Equal(new[] { 0, 5, 2, 2, 1, 0, 5, 4, 3, 3, 2, 5 }, mesh.triangles);
+        Assert.Equal(new Vector3(-1.5f, 0, 0), drawn().localPosition);
+        show(0, false);
+
+        // A full circle (3100301, radius 2.5) and a single-target skill (3900100, reach 3) use the
+        // circle prefabs, scaled by radius / 5.
+        show(3100301, true);
+        Assert.Equal(new Vector3(0.5f, 1, 0.5f), drawn().Find("CircleArea(Clone)").localScale);
+        show(0, false);
+        show(3900100, true);
+        Assert.Equal(new Vector3(0.6f, 1, 0.6f), drawn().Find("CircleAreaSingle(Clone)").localScale);
+        show(0, false);
+
+        // A cast of 3900101 (a sector 2 ahead, aimed within 2) shows it under its target for 0.2 s.
+        Cast(3, Skill(f[0], 3900101));
+        Assert.NotNull(Trfm(f[1]).Find("skillRangeAreaDraw"));
+        BattleScene.Frames(6);
+        Assert.Null(Trfm(f[1]).Find("skillRangeAreaDraw"));
+    }
+
+    [Fact]
+    public void InterruptResetsTheSkillAndStopsTheBeam()
+    {
+        PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31012, Vector3.zero), SkillDemo.Fighter(2, 35025, A));
+        int beam = Skill(f[0], 3101203);
+        SkillDynamicObject skill = _battle.SkillDynDataMgr.getSkillDynObj(beam);
+        Cast(5, beam);
+
+        // The beam spans the caster's weapon and the target's body, stretched by distance / 4.5.
+        Transform weapon = Ctrl(f[0]).ModelData.getBp("bp_weapon");
+        Transform ray = weapon.Find("31006bp_root_pugong(Clone)");
+        Vector3 body = Ctrl(f[1]).ModelData.getBp("bp_body").position;
+        Assert.Equal((weapon.position + body) / 2, ray.position);
+        Assert.Equal(Vector3.Distance(A, Vector3.zero) / 4.5f, ray.localScale.z, 4);
+        Assert.Equal(new[] { f[1].idPlayer }, Of(Hit, beam));
+        Assert.Equal(ESkillStatus.eRunning, skill.Status);
+
+        // A state that interrupts casting (dizzy, chaos, terror) raises this for the caster.
+        Raise(BattleEventID.INTERRUPT_PLAYER_CASTING, f[0].idPlayer);
+        BattleScene.Frames(1);
+        Assert.Equal(ESkillStatus.eNone, skill.Status);
+        Assert.True(ray == null);
+        Assert.Equal(EBattlePlayerActionState.eIdle, Ctrl(f[0]).ActionState);
+        Assert.Equal(new[] { f[1].idPlayer }, Of(Released, beam));
+    }
+
+    [Fact]
+    public void StartsWhileCastingOrWithoutATargetInReachGoNoFurther()
+    {
+        PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31005, Vector3.zero), SkillDemo.Fighter(2, 35025, A), SkillDemo.Fighter(1, 31005, Lane));
+        int melee = Skill(f[0], 310050);
+        int wide = Skill(f[0], 310051);
+        int alone = Skill(f[2], 310050);
+        Func<int, IEnumerable<uint>> stages = uuid => _events.Where(e => e.Item2 == uuid && e.Item1 <= BattleEventID.SKILL_END).Select(e => e.Item1);
+
+        // The melee's start comes while the wide skill casts: refused, the melee reset. The hero
+        // in the far lane has no monster within the melee's reach of 3.
+        Cast(3, wide);
+        Cast(40, melee, alone);
+        Assert.Equal(Stages, stages(wide));
+        Assert.Equal(new[] { BattleEventID.SKILL_START }, stages(melee));
+        Assert.Equal(ESkillStatus.eNone, _battle.SkillDynDataMgr.getSkillDynObj(melee).Status);
+        Assert.Equal(new[] { BattleEventID.SKILL_START }, stages(alone));
+        Assert.Equal(0, _battle.SkillBehaviourMgr2.getSkillBehaviourObjectByUUID(alone).idTarget);
+    }
 }
