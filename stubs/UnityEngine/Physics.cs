@@ -102,10 +102,7 @@ namespace UnityEngine
             return s_Layers.TryGetValue(layerName, out int layer) ? layer : -1;
         }
     }
-}
 
-namespace UnityEngine
-{
     /// <summary>
     /// Trigger contacts, checked after each FixedUpdate: two colliders of different objects whose
     /// world bounds overlap touch when either has a Rigidbody on its object or a parent (as Unity
