@@ -19,6 +19,7 @@ public static class Program
         Battle2DDemo.Run();
         Battle3DDemo.Run();
         DamageDemo.Run();
+        SkillDemo.Run();
         HelpersDemo.Run();
     }
 

@@ -469,6 +469,10 @@ public class DamageTests
         heal.iData1 = h;
         heal.iData2 = m;
         heal.iData3 = -50;
+        // Pooled arguments keep what their last event set.
+        heal.iData4 = 0;
+        heal.bData1 = false;
+        heal.bData2 = false;
         BattleEventsManager.CallEvent(BattleEventID.PLAYER_HURT, heal, true);
         battle.SkillFormula.setCritFactor(Val(battle.SkillFormula, 1.5f));
         Hit(battle, h, 310050, m, 0);
