@@ -14,6 +14,7 @@ using player;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
+using static BattleScene;
 
 /// <summary>
 /// The remaining helpers' jobs: avatar loading, level config, hero data, entity states,
@@ -32,14 +33,6 @@ public static class HelpersDemo
         EntityStates();
         ClickMove();
         Spawn();
-    }
-
-    private static void Frames(int count, float dt)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineLoop.Step(dt);
-        }
     }
 
     private static Model LoadModel(string id)

@@ -2,6 +2,7 @@ using System;
 using battlebase;
 using UnityEngine;
 using Utils;
+using static BattleScene;
 
 /// <summary>
 /// The start: does the host's part (Unity's scene and loop, the Lua callers) and prints what the
@@ -21,14 +22,6 @@ public static class Program
         DamageDemo.Run();
         SkillDemo.Run();
         HelpersDemo.Run();
-    }
-
-    private static void Frames(int count, float dt)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineLoop.Step(dt);
-        }
     }
 
     private static void PoolDemo()

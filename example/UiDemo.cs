@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static BattleScene;
 
 /// <summary>
 /// The UI helpers' jobs, driven as Unity's event system and the Lua UI scripts would drive them.
@@ -30,15 +31,7 @@ public static class UiDemo
         Data();
     }
 
-    private static void Frames(int count, float dt)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineLoop.Step(dt);
-        }
-    }
-
-    private static PointerEventData Pointer(float x, float y, float dx = 0f, float dy = 0f)
+    public static PointerEventData Pointer(float x, float y, float dx = 0f, float dy = 0f)
     {
         return new PointerEventData
         {
@@ -49,7 +42,7 @@ public static class UiDemo
         };
     }
 
-    private static GameObject UiObject(string name, Transform parent, float x, float y, float w, float h)
+    public static GameObject UiObject(string name, Transform parent, float x, float y, float w, float h)
     {
         GameObject go = new GameObject(name);
         RectTransform rt = go.AddComponent<RectTransform>();

@@ -3,6 +3,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static BattleScene;
+using static UiDemo;
 
 [Collection("Engine")]
 public class UiTests
@@ -10,29 +12,6 @@ public class UiTests
     public UiTests()
     {
         EngineLoop.Reset();
-    }
-
-    private static PointerEventData Pointer(float x, float y, float dx = 0f, float dy = 0f)
-    {
-        return new PointerEventData { position = new Vector2(x, y), pressPosition = new Vector2(x, y), delta = new Vector2(dx, dy) };
-    }
-
-    private static void Frames(int count, float dt)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            EngineLoop.Step(dt);
-        }
-    }
-
-    private static GameObject UiObject(string name, Transform parent, float x, float y, float w, float h)
-    {
-        GameObject go = new GameObject(name);
-        RectTransform rt = go.AddComponent<RectTransform>();
-        rt.SetParent(parent);
-        rt.localPosition = new Vector3(x, y, 0f);
-        rt.sizeDelta = new Vector2(w, h);
-        return go;
     }
 
     [Fact]
