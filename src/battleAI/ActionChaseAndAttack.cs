@@ -52,7 +52,8 @@ namespace battleAI
             float fFireDistance = normalAtk == null ? 0f : normalAtk.CfgData.objRange.getFireDistance();
             if (Vector3.Distance(ctrl.transform.position, trfmTarget.position) >= fFireDistance)
             {
-                // runToTargetPlayer does not move on a straight path (NOTES), so chase the position;
+                // runToTargetPlayer heads only for a path corner within fDis of the target, and a straight
+                // path's corners are the start and the target itself, so chase the position;
                 // stopping halfway into the range keeps the target in it when it steps back.
                 ctrl.runToTargetPosition(trfmTarget.position, fFireDistance / 2f);
                 return EAIActionStatus.eActionRunning;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Debug, Application, Resources, TextAsset and the inspector attributes.
-// Resources.Load reads the Resources folder beside the program (see DESIGN.md for the prefab text).
+// Resources.Load reads the Resources folder beside the program (the README gives the prefab text).
 using System;
 using System.Collections.Generic;
 using System.IO;

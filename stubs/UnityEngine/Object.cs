@@ -28,11 +28,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -124,10 +119,6 @@ namespace UnityEngine
             {
                 EngineLoop.DestroyNow(obj);
             }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
         }
     }
 

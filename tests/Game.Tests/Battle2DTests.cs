@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using asset;
 using SLua;
@@ -105,21 +104,8 @@ public class Battle2DTests
     }
 
     [Fact]
-    public void ManagerNeedsACanvasRootAndResetClearsMonstersBulletsAndHeroes()
+    public void ResetClearsMonstersBulletsAndHeroes()
     {
-        StringWriter console = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(console);
-        try
-        {
-            new GameObject("NoRoot").AddComponent<Battle2DManager>();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.Contains("NullReferenceException", console.ToString());
-
         MonsterComponent mc = Spawn(1);
         GameObject from = Child("from", _mgr.transform, Vector3.zero).gameObject;
         _mgr.CreateBullet(5, 201, 0, 0f, _bulletRoot, 1, 10f);

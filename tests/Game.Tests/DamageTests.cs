@@ -400,6 +400,9 @@ public class DamageTests
 
         // The classes the hero's Lua table names: frozen and poison looks (each a DebuffEffect on
         // the model), a jump that lifts the target and brings it back, an effect at a bind point.
+        // The freeze holds the target's clips: no animation event until it ends.
+        List<string> clipEvents = new List<string>();
+        model.GetComponent<player.ModelObjectBehaviour>().onAnimationEvent += (id, name, data) => clipEvents.Add(id + ":" + name);
         Hit(battle, h, 390881, m, 0);
         Assert.NotNull(model.Find("bingdong(Clone)"));
         Assert.NotNull(model.Find("bp_body/zhongdu(Clone)"));
@@ -408,7 +411,9 @@ public class DamageTests
         Assert.InRange(target.position.z, 0.5f, 1.5f);
         BattleScene.Frames(8);
         Assert.Equal(new Vector3(1, 0, 0), target.position);
+        Assert.Empty(clipEvents);
         BattleScene.Frames(40);
+        Assert.NotEmpty(clipEvents);
         Assert.Null(model.Find("bingdong(Clone)"));
         Assert.Null(model.Find("bp_body/zhongdu(Clone)"));
         Assert.Null(model.Find("bp_body/bp_body_jiasu(Clone)"));

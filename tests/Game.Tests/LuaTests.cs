@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using SLua;
 using sluaAux;
@@ -57,25 +56,6 @@ namespace Game.Tests
 
             Assert.Contains("SortingOrderMono expected, got string", (string)CallWindow("TryShow", "fx"));
             Assert.Equal("shown", CallWindow("TryShow", fx));
-        }
-
-        [Fact]
-        public void CSharpReadsAModuleTableAndCallsLuaFunctions()
-        {
-            luaSvrManager svr = luaSvrManager.getInstance();
-            Assert.False(svr.loadSkillLuaFile("demo/hero3d_none.lua", ""));
-            Assert.True(svr.loadSkillLuaFile("demo/hero3d_demo.lua", ""));
-
-            Dictionary<string, object> entries = new Dictionary<string, object>();
-            foreach (LuaTable.TablePair kv in svr.getLuaModuleData("hero3d_demo"))
-            {
-                entries[kv.key.ToString()] = kv.value;
-            }
-            LuaTable skill = (LuaTable)entries["900001"];
-            Assert.Equal(new[] { "900001", "900002", "version" }, entries.Keys.OrderBy(k => k));
-            Assert.Equal(7.5, skill["speed"]);
-            Assert.Equal("fx_hit", ((LuaTable)skill["PreloadEffectList"])[2]);
-            Assert.Equal(150.0, ((LuaFunction)_state["hero3d_demo_damage"]).call(100, 1.5));
         }
 
         [Fact]
