@@ -1,7 +1,7 @@
-// Stand-in for Unity's physics types: Collider, BoxCollider and Rigidbody hold their settings and a
-// box gives its world bounds; colliders whose world bounds overlap get OnTriggerEnter/OnTriggerExit
-// (TriggerContacts, run by the engine loop after FixedUpdate); Physics.Raycast hits the ground plane
-// y = 0; LayerMask names layers.
+// Stand-in for Unity's physics types: Collider, BoxCollider, SphereCollider and Rigidbody hold their
+// settings and give their world bounds; overlapping colliders get OnTriggerEnter/OnTriggerStay/
+// OnTriggerExit (TriggerContacts, run by the engine loop after FixedUpdate); Physics.Raycast hits the
+// ground plane y = 0; LayerMask names layers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -45,6 +45,23 @@ namespace UnityEngine
                     max = new Vector3(Mathf.Max(max.x, w.x), Mathf.Max(max.y, w.y), Mathf.Max(max.z, w.z));
                 }
                 return new Bounds((min + max) * 0.5f, max - min);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A sphere of Unity's default radius 0.5 at its object's position, scaled by the largest axis of
+    /// the object's world scale; its bounds are the cube around it.
+    /// </summary>
+    public class SphereCollider : Collider
+    {
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                float radius = 0.5f * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(transform.position, Vector3.one * (radius * 2f));
             }
         }
     }
@@ -104,11 +121,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Trigger contacts, checked after each FixedUpdate: two colliders of different objects whose
-    /// world bounds overlap touch when either has a Rigidbody on its object or a parent (as Unity
-    /// needs for any contact). isTrigger is not asked for, since a plain-text prefab cannot set it.
-    /// A pair that starts touching sends OnTriggerEnter(other) to the MonoBehaviours of both objects,
-    /// one that stops touching OnTriggerExit(other); a pair whose object is gone is dropped silently.
+    /// Trigger contacts, checked after each FixedUpdate: two colliders of different objects that
+    /// overlap (boxes by world bounds, a sphere by distance) touch when either has a Rigidbody on its
+    /// object or a parent (as Unity needs for any contact). isTrigger is not asked for, since a
+    /// plain-text prefab cannot set it. A pair that starts touching sends OnTriggerEnter(other) to the
+    /// MonoBehaviours of both objects, one still touching OnTriggerStay(other), one that stops touching
+    /// OnTriggerExit(other); a pair whose object is gone is dropped silently.
     /// </summary>
     internal static class TriggerContacts
     {
@@ -131,7 +149,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i];
                     Collider b = colliders[j];
-                    if (a.gameObject != b.gameObject && (HasBody(a) || HasBody(b)) && Overlap(a.bounds, b.bounds))
+                    if (a.gameObject != b.gameObject && (HasBody(a) || HasBody(b)) && Overlap(a, b))
                     {
                         touching.Add(s_Touching.Contains((b, a)) ? (b, a) : (a, b));
                     }
@@ -152,6 +170,10 @@ namespace UnityEngine
                 {
                     Send(a, b, "OnTriggerEnter");
                 }
+                else
+                {
+                    Send(a, b, "OnTriggerStay");
+                }
             }
         }
 
@@ -160,10 +182,24 @@ namespace UnityEngine
             return c.GetComponentInParent<Rigidbody>() != null;
         }
 
-        private static bool Overlap(Bounds a, Bounds b)
+        private static bool Overlap(Collider a, Collider b)
         {
-            Vector3 d = a.center - b.center;
-            Vector3 reach = (a.size + b.size) * 0.5f;
+            if (b is SphereCollider && !(a is SphereCollider))
+            {
+                return Overlap(b, a);
+            }
+            Bounds ba = a.bounds;
+            Bounds bb = b.bounds;
+            Vector3 d = ba.center - bb.center;
+            Vector3 reach = (ba.size + bb.size) * 0.5f;
+            if (a is SphereCollider)
+            {
+                // The gap from a's centre to box b's nearest point must be below a's radius; to
+                // sphere b's centre, below both radii together.
+                Vector3 half = b is SphereCollider ? Vector3.zero : bb.size * 0.5f;
+                Vector3 gap = new Vector3(Mathf.Max(0f, Mathf.Abs(d.x) - half.x), Mathf.Max(0f, Mathf.Abs(d.y) - half.y), Mathf.Max(0f, Mathf.Abs(d.z) - half.z));
+                return gap.magnitude < (b is SphereCollider ? reach.x : ba.size.x * 0.5f);
+            }
             return Mathf.Abs(d.x) < reach.x && Mathf.Abs(d.y) < reach.y && Mathf.Abs(d.z) < reach.z;
         }
 

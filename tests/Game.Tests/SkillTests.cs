@@ -214,7 +214,8 @@ public class SkillTests : IDisposable
     public void AreasHitTheEnemiesInsideOnceAndTimedOnesReleaseThem()
     {
         PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31003, Vector3.zero), SkillDemo.Fighter(2, 35025, A),
-            SkillDemo.Fighter(2, 35025, B), SkillDemo.Fighter(1, 31005, new Vector3(0, 0, 3.5f)));
+            SkillDemo.Fighter(2, 35025, B), SkillDemo.Fighter(1, 31005, new Vector3(0, 0, 3.5f)),
+            SkillDemo.Fighter(2, 35025, A + new Vector3(2.4f, 0, 2.4f)));
         int a = f[1].idPlayer;
         int b = f[2].idPlayer;
         int box = Skill(f[0], 3100300);
@@ -231,7 +232,8 @@ public class SkillTests : IDisposable
         Assert.True(rect == null);
         Assert.Equal(new[] { a, b }, Of(Hit, box).OrderBy(id => id));
 
-        // A circle of radius 2.5 for 1 s, 2.5 ahead: it releases both when it goes.
+        // A circle of radius 2.5 for 1 s at the nearest enemy, not reaching the monster 3.39 away in
+        // its square's corner; it releases both when it goes, and the skill ends.
         Cast(0, circle);
         SectorAreaBehaviour sector = Spawned<SectorAreaBehaviour>("CircleCollider(Clone)");
         Assert.Equal(SectorAreaBehaviour.EBehaviourType.eTime, sector.BehaviourType);
@@ -241,6 +243,7 @@ public class SkillTests : IDisposable
         Assert.Empty(Of(Released, circle));
         BattleScene.Frames(20);
         Assert.Equal(new[] { a, b }, Of(Released, circle).OrderBy(id => id));
+        Assert.Contains(BattleEventID.SKILL_END, _events.Where(e => e.Item2 == circle).Select(e => e.Item1));
 
         // Two boxes 2 wide that grow to 4 long, 0.5 s apart: each reaches the nearer monster once.
         Cast(80, growing);
@@ -398,7 +401,7 @@ public class SkillTests : IDisposable
     }
 
     [Fact]
-    public void InterruptResetsTheSkillAndStopsTheBeam()
+    public void InterruptStopsTheBeamAndAnUninterruptedCastWalksAllStages()
     {
         PlayerDataBase[] f = Start(SkillDemo.Fighter(1, 31012, Vector3.zero), SkillDemo.Fighter(2, 35025, A));
         int beam = Skill(f[0], 3101203);
@@ -421,6 +424,12 @@ public class SkillTests : IDisposable
         Assert.True(ray == null);
         Assert.Equal(EBattlePlayerActionState.eIdle, Ctrl(f[0]).ActionState);
         Assert.Equal(new[] { f[1].idPlayer }, Of(Released, beam));
+
+        // After its cooldown it casts again and, left alone, walks all its stages.
+        BattleScene.Frames(30);
+        _events.Clear();
+        Cast(40, beam);
+        Assert.Equal(Stages, _events.Where(e => e.Item2 == beam && e.Item1 <= BattleEventID.SKILL_END).Select(e => e.Item1));
     }
 
     [Fact]

@@ -198,6 +198,7 @@ namespace battleClient.skillBehaviour
         	 // instead of blending on top.
         	 model.stopAnimation();
             model.playAnimation(_idAnim,WrapMode.Loop,1.0f,0.3f);
+            StartCoroutine("animationEventHandle", model.getAnimEvents(_idAnim));
 			
 			//播放动作释放声音
 			playerSoundEffect(this.gameObject, _strActionSoundList, skillInfo.UUID, _fActionSoundDelay);

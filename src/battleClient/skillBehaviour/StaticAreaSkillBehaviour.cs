@@ -235,6 +235,7 @@ namespace battleClient.skillBehaviour
                 objEffectArea.transform.position = _v3Position;
                 objEffectArea.transform.rotation = Quaternion.Euler(_v3Rotation);
             }
+            sendSkillNextStageReq(skillInfo, ESkillStage.eTrajectory);
         }
 
 
