@@ -32,7 +32,7 @@ public class DamageTests
         Listen(BattleEventID.PLAYER_DEAD, "dead", a => a.iData1.ToString());
         Listen(BattleEventID.LAST_HIT, "lasthit", a => a.iData1.ToString());
         Listen(BattleEventID.ADD_MAGIC_EFFECT, "add", a => a.magicDyn.idMagicEffectType.ToString());
-        // A plain hurt effect has no state and stays until the next of its type replaces it.
+        // A plain hurt effect has no state and ends at its first update; its end is not listed.
         BattleEventsManager.RegisterEvent(BattleEventID.DEL_MAGIC_EFFECT, a =>
         {
             if (a.magicDyn.State != null)
@@ -425,6 +425,80 @@ public class DamageTests
         BattleScene.Frames(60);
         Assert.Null(model.Find("bp_overhead/bp_overhead_xuanyun(Clone)"));
         Assert.Equal(Vector3.one, battle.BattlePlayerMgr.getPlayerTrfm(h).localScale);
+    }
+
+    /// <summary>A magic effect row of the test's own, on any target, always applied; data gives data_1 on.</summary>
+    private static void Row(Battle3DManager battle, int id, int state, params string[] data)
+    {
+        MagicConfigItem row = new MagicConfigItem { status_id = state, cast_area_param = "3,0,0", status_pro = 101 };
+        string[] all = { "0", "0", "0", "0", "0", "0" };
+        data.CopyTo(all, 0);
+        row.data_1 = all[0]; row.data_2 = all[1]; row.data_3 = all[2]; row.data_4 = all[3]; row.data_5 = all[4]; row.data_6 = all[5];
+        ((MagicConfig)Utils.Singleton<ConfigDataMgr>.getInstance().GetData(ConfigDataType.MagicEffectBaseDataConfig)).ConfigDataDic[id.ToString()] = row;
+        battle.MagicEffectDataMgr.initialize();
+    }
+
+    [Fact]
+    public void ShapeShiftWearsTheNewModelForItsTimeThenTheOwnAgain()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        battleClient.playerControl.BattlePlayerController target = battle.BattlePlayerMgr.getPlayerCtrl(monster.idEntity);
+        // 1 s as model 36010.
+        Row(battle, 1999906, 6, "1000", "0", "36010");
+        battle.MagicEffectDataMgr.addMagicEffect(hero.idEntity, Skill(battle, hero.idEntity, 310051), monster.idEntity, 1999906, 1);
+        BattleScene.Frames(3);
+        Assert.Equal("36010", target.ModelData.ModelID);
+        BattleScene.Frames(20);
+        Assert.Equal("35025", target.ModelData.ModelID);
+    }
+
+    [Fact]
+    public void ASummonDiesWhenItsSurvivalTimeIsUp()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 39088, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        // The conjure lets its summon live 5 s.
+        battle.MagicEffectDataMgr.addMagicEffect(hero.idEntity, Skill(battle, hero.idEntity, 390881), hero.idEntity, 1390897, 1);
+        PlayerDataBase summon = battle.PlayerDataMgr.PlayerDatas.Find(p => p.PlayerType == EBattlePlayerType.eSummoned);
+        BattleScene.Frames(95);
+        Assert.False(summon.isDead());
+        BattleScene.Frames(40);
+        Assert.True(summon.isDead());
+        Assert.Contains("dead " + summon.idPlayer, Take());
+    }
+
+    [Fact]
+    public void AScaleWithNoStateEndsAndScalesBack()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        Row(battle, 1999928, 28, "0", "0", "0", "0", "2");
+        int uuid = battle.MagicEffectDataMgr.addMagicEffect(hero.idEntity, Skill(battle, hero.idEntity, 310051), monster.idEntity, 1999928, 1);
+        BattleScene.Frames(12);
+        Assert.Null(battle.MagicEffectDataMgr.getDynMagicEffectObj(uuid));
+        Assert.Equal(Vector3.one, battle.BattlePlayerMgr.getPlayerTrfm(monster.idEntity).localScale);
+    }
+
+    [Fact]
+    public void CooldownChangeAndLevelUpApplyToTheTargetsSkillOfThatType()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
+        Battle3DManager battle = Fight(hero, monster);
+        int h = hero.idEntity;
+        battleServer.skill.SkillDynamicObject skill = battle.SkillDynDataMgr.getSkillDynObj(Skill(battle, h, 310051));
+        // 1 s off the cooldown of 310051, and one level up for it.
+        Row(battle, 1999913, 13, "-1000", "1", "310051");
+        Row(battle, 1999918, 18, "310051", "1");
+        skill.enterCoolingDown();
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill.UUID, h, 1999913, 1);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill.UUID, h, 1999918, 1);
+        Assert.Equal(7f, skill.LeftCDTime);
+        Assert.Equal(2, skill.Level);
     }
 
     /// <summary>A floating number in play (an idle one is parked far away), by its text or name.</summary>

@@ -84,6 +84,9 @@ namespace battleClient.magicEffect
                             addFactoryType(idMagicType, typeof(MagicEffect_Move));
                     }
                     break;
+                case battleServer.database.ESkillStateCode.eShapeShift:
+                    addFactoryType(idMagicType, typeof(MagicEffect_ChangeShape));
+                    break;
                 case battleServer.database.ESkillStateCode.eDamageImmunity:  //无敌
                 // Damage immunity falls through to the scale behaviour as well.
                 case battleServer.database.ESkillStateCode.eScale:  // 放大

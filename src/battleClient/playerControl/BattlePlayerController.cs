@@ -528,6 +528,7 @@ namespace battleClient.playerControl
         private void create()
         {
             _objModel = _objModelData.ModelRootObj;
+            _idModel = _objModelData.ModelID;
             _objModel.name = OBJ_NAME_MODEL;
             _objModel.transform.SetParent(this.transform);
             _objModel.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));

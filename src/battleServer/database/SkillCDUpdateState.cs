@@ -47,5 +47,32 @@ namespace battleServer.database
             }
             return ret;
         }
+
+        /// <summary>
+        /// Changes the remaining cooldown of the first target's skill of that type: by seconds, or
+        /// by percent of its cooldown.
+        /// </summary>
+        public override void start()
+        {
+            if (_Targets.Count == 0)
+            {
+                return;
+            }
+
+            PlayerDataBase target = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_Targets[0]);
+            foreach (int uuidSkill in target.SkillList)
+            {
+                SkillDynamicObject skill = Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(uuidSkill);
+                if (skill.idSkillType == getSkillID())
+                {
+                    float fValue = CDUpdateValue();
+                    if (getValueRepresentType() == ESkillStateValueRepresentationType.ePercentage)
+                    {
+                        fValue = skill.CDTime * fValue / 100.0f;
+                    }
+                    skill.LeftCDTime = Mathf.Max(0, skill.LeftCDTime + fValue);
+                }
+            }
+        }
     }
 }

@@ -29,5 +29,26 @@ namespace battleServer.database
             // Rounded down. For example, 1 + 2 * 0.5 = 2.
             return UnityEngine.Mathf.FloorToInt(_fData2 + (_nLevel - 1) * _fData3);
         }
+
+        /// <summary>
+        /// Raises the level of the first target's skill of that type.
+        /// </summary>
+        public override void start()
+        {
+            if (_Targets.Count == 0)
+            {
+                return;
+            }
+
+            PlayerDataBase target = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_Targets[0]);
+            foreach (int uuidSkill in target.SkillList)
+            {
+                SkillDynamicObject skill = Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(uuidSkill);
+                if (skill.idSkillType == getSkillID())
+                {
+                    skill.Level += levelValue();
+                }
+            }
+        }
     }
 }

@@ -745,14 +745,13 @@ namespace battleServer.player
                 int idPlayer = _listQuickTraversalAux[i];
                 data = _dictPlayersData[idPlayer];
 
-                // Dead fighters and anything typed eSummoned are skipped here.
-                if (data.isDead() || data.PlayerType == EBattlePlayerType.eSummoned)
+                // Dead fighters are skipped here.
+                if (data.isDead())
                 {
                     continue;
                 }
 
-                // The survival-time check runs only for a BattleSummonedUnitData whose PlayerType
-                // is not eSummoned.
+                // The survival-time check runs only for summons (BattleSummonedUnitData).
                 BattleSummonedUnitData summonedData = data as BattleSummonedUnitData;
                 // 死亡的玩家,不需要更新活着时的其它信息
                 if (summonedData != null && !summonedData.isDead())

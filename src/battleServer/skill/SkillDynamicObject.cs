@@ -91,6 +91,7 @@ namespace battleServer.skill
         public int Level
         {
             get { return _nLev; }
+            set { _nLev = value; }
         }
 
         public float CDTime
@@ -101,6 +102,7 @@ namespace battleServer.skill
         public float LeftCDTime
         {
             get { return _fLeftCDTime; }
+            set { _fLeftCDTime = value; }
         }
 
         /// <summary>
