@@ -11,16 +11,29 @@ public static class Battle3DDemo
 {
     public static void Run()
     {
-        Console.WriteLine("== 3D battle");
+        Console.WriteLine("== 3D battle, hits by the Lua formula script");
         BattleScene.Print = true;
-        Battle3DManager battle = BattleScene.Start(
-            BattleScene.Spawn(1, 31005, new Vector3(-4, 0, 0), 800, 120),
-            BattleScene.Spawn(2, 35025, new Vector3(4, 0, 0), 600, 90));
+        PlayerSpawnInfo hero = BattleScene.Spawn(1, 31005, new Vector3(-4, 0, 0), 800, 120);
+        hero.hashAttr["4"] = "300";
+        hero.hashAttr["6"] = "80";
+        PlayerSpawnInfo monster = BattleScene.Spawn(2, 35025, new Vector3(4, 0, 0), 600, 90);
+        monster.hashAttr["3"] = "150";
+        monster.hashAttr["7"] = "120";
+        Battle3DManager battle = BattleScene.Start(hero, monster);
+        bool shown = false;
         // Registered after the battle's own handler, so the HP read here is already the new one.
         BattleEventsManager.RegisterEvent(BattleEventID.PLAYER_HURT, args =>
         {
             PlayerDataBase target = battle.PlayerDataMgr.getPlayerData(args.iData2);
             Console.WriteLine("t = {0:F2} s: {1} hits {2} for {3}, HP left {4}", Time.time, args.iData1, args.iData2, args.iData3, target.getAttribute<float>(1001));
+            if (!shown)
+            {
+                shown = true;
+                PlayerDataBase attacker = battle.PlayerDataMgr.getPlayerData(args.iData1);
+                Console.WriteLine("  from attack {0}, crit {1}, rating {2} against armour {3}, crit resistance {4}, dodge {5}{6}",
+                    attacker.getAttribute<float>(102), attacker.getAttribute<float>(104), attacker.getAttribute<float>(106),
+                    target.getAttribute<float>(103), target.getAttribute<float>(105), target.getAttribute<float>(107), args.bData1 ? " (crit)" : "");
+            }
         });
         for (int second = 1; second <= 30 && !BattleScene.LuaCalls().Exists(c => c.StartsWith("VictoryOrFailed")); second++)
         {

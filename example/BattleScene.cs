@@ -23,6 +23,7 @@ public static class BattleScene
         battleBaseDefine.BattleEventsManager.clear();
         BuildScene();
         DefineLuaWindow();
+        DefineSkillFormula();
         Battle3DManager battle = Singleton<Battle3DManager>.getInstance();
         battle.Init3DBattle(0, "Maps/Battle3DWalk");
         foreach (PlayerSpawnInfo info in fighters)
@@ -62,6 +63,55 @@ public static class BattleScene
             "  if Battle3DWin_print then print('  Lua Battle3DWin:' .. call) end\n" +
             "end end })\n" +
             "Battle3DWin_print = ...", "Battle3DWin", Print);
+    }
+
+    /// <summary>
+    /// The Lua formula script: ___set_skill_formula___, which the battle manager calls when it
+    /// starts, builds the battle formula's factor trees from the bound nodes. A number operand
+    /// becomes a Value node; GetProperty's first operand is 0 for the attacker, 1 for the defender,
+    /// its second an attribute id (HeroAttrType).
+    /// </summary>
+    public static void DefineSkillFormula()
+    {
+        luaSvrManagerState().doString(@"
+local f
+local function node(name, ...)
+    local n = f:create(name)
+    for _, c in ipairs({ ... }) do
+        if type(c) == 'number' then
+            local v = f:create('Value')
+            v:setParams(c)
+            c = v
+        end
+        n:addCalcNode(c)
+    end
+    return n
+end
+local function attr(who, id)
+    return node('GetProperty', who, id)
+end
+-- 2% plus 0.03% a point of diff, from 2% up to max
+local function chance(diff, max)
+    return node('Clamp', node('Add', 0.02, node('Multiply', diff, 0.0003)), 0.02, max)
+end
+-- 1 with probability p, else 0
+local function roll(p)
+    return node('Floor', node('Add', node('Random01'), p))
+end
+function ___set_skill_formula___()
+    f = Battle3DManager.getInstance().SkillFormula
+    -- misses as the defender's dodge exceeds the attacker's rating, at most 80%
+    f:setHitChanceFactor(roll(node('Subtract', 1, chance(node('Subtract', attr(1, 107), attr(0, 106)), 0.8))))
+    -- 0.05% less damage a point of armour (less penetration) over the attack, more below it
+    f:setDefenceFactor(node('Clamp', node('Subtract', 1, node('Multiply', 0.0005,
+        node('Subtract', node('Multiply', attr(1, 103), node('Subtract', 1, attr(0, 121))), attr(0, 102)))), 0.3, 1.5))
+    -- crit chance from crit over crit resistance, at most 85%; a crit deals 1.5 plus the crit bonus
+    f:setCritFactor(node('If', roll(chance(node('Subtract', attr(0, 104), attr(1, 105)), 0.85)), node('Add', 1.5, attr(0, 122)), 1))
+    -- damage bonus less reduction, by element: even 1, attacker counters 1.15, defender counters 0.85
+    local counter = node('Lookup', node('Add', node('AtkCounterDef'), node('Multiply', 2, node('DefCounterAtk'))))
+    counter:setParams(1, 1.15, 0.85)
+    f:setFinalTouchFactor(node('Multiply', node('Subtract', node('Add', 1, attr(0, 123)), attr(1, 124)), counter))
+end", "skill_formula");
     }
 
     public static List<string> LuaCalls()

@@ -20,8 +20,7 @@ namespace SLua
         // Run once per state: the objects' fallback metatable, the wrapper that raises a binding's
         // (false, message) result, and makeClass, which createTypeMetatable calls.
         private const string Bootstrap = @"
-local metas, gc = ...
-metas['System.Object'] = { __gc = gc }
+local metas, gc, index = ...
 local function check(ok, ...)
     if ok then
         return ...
@@ -31,6 +30,7 @@ end
 local function wrap(f)
     return f and function(...) return check(f(...)) end
 end
+metas['System.Object'] = { __gc = gc, __index = wrap(index) }
 return function(members, path, ctor, name, parent)
     for k, m in pairs(members) do
         if type(m) == 'function' then
@@ -119,7 +119,8 @@ end
             mainLua.PushCopy(-1);
             m_MetasRef = mainLua.Ref(LuaRegistry.Index);
             pushFunction(mainLua, collect);
-            mainLua.PCall(2, 1, 0);
+            pushFunction(mainLua, index);
+            mainLua.PCall(3, 1, 0);
             makeClassRef = mainLua.Ref(LuaRegistry.Index);
         }
 
@@ -203,6 +204,23 @@ end
                 m_Ids.Remove(o);
             }
             return 0;
+        }
+
+        /// <summary>An unbound object indexed in Lua: a dictionary's value by key, a list's item by its C# index.</summary>
+        private int index(IntPtr l)
+        {
+            try
+            {
+                Lua lua = Lua.FromIntPtr(l);
+                object o = toObject(lua, 1);
+                lua.PushBoolean(true);
+                pushValue(lua, o is IDictionary ? ((IDictionary)o)[toType(lua, 2, o.GetType().GetGenericArguments()[0])] : o is IList ? ((IList)o)[(int)lua.ToNumber(2)] : null);
+                return 2;
+            }
+            catch (Exception e)
+            {
+                return LuaObject.error(l, e);
+            }
         }
 
         private object pop(Lua lua)

@@ -457,4 +457,14 @@ public class Battle2DTests
         Assert.Equal(new[] { "create 1", "create 2" }, _log);
         Assert.Equal("2>3 60", call("Walk", new object[] { new GameObject("walker") }));
     }
+
+    [Fact]
+    public void LuaReadsAMonsterThroughTheBoundDictionaryAndSetsItsSpeed()
+    {
+        MonsterComponent mc = Spawn(1);
+        Vector3 at = Pos(mc);
+        luaSvrManager.getInstance().luaSvr.luaState.doString("local mgr, id = ...\nmgr._dicMonsterObject[id]:SetSpeed(50)", "speed", _mgr, 1);
+        Frames(2);
+        Assert.Equal(at + new Vector3(10f, 0f, 0f), Pos(mc));
+    }
 }

@@ -26,6 +26,11 @@ public class DamageTests
         Battle3DManager battle = BattleScene.Start(fighters);
         // The fighters are driven by the test, not by their AI.
         battle.AICenter.EnableAI = false;
+        // These tests set their own factor trees: the host's Lua ones are dropped.
+        battle.SkillFormula.setHitChanceFactor(null);
+        battle.SkillFormula.setDefenceFactor(null);
+        battle.SkillFormula.setCritFactor(null);
+        battle.SkillFormula.setFinalTouchFactor(null);
         Listen(BattleEventID.PLAYER_HURT, "hurt", a => a.iData2 + " " + a.iData3 + (a.bData1 ? " crit" : ""));
         Listen(BattleEventID.PLAYER_DODGE_ATTACK, "dodge", a => a.iData1.ToString());
         Listen(BattleEventID.PLAYER_HP_UPDATE, "hp", a => a.iData1 + " " + a.fData1);
@@ -490,5 +495,31 @@ public class DamageTests
         Assert.InRange(Shown("MissText(Clone)").localScale.x, 1.5f, 3f);
         BattleScene.Frames(15);
         Assert.Null(Shown("MissText(Clone)"));
+    }
+
+    // The formula the host's Lua script builds when the battle starts.
+
+    [Fact]
+    public void TheLuaBuiltFormulaHitsAsWorkedOutFromTheAttributes()
+    {
+        PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
+        hero.hashAttr["6"] = "100";
+        hero.hashAttr["21"] = "25";
+        hero.hashAttr["23"] = "10";
+        PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90, 2);
+        monster.hashAttr["3"] = "200";
+        monster.hashAttr["5"] = "100";
+        monster.hashAttr["7"] = "50";
+        monster.hashAttr["24"] = "5";
+        Battle3DManager battle = BattleScene.Start(hero, monster);
+        battle.AICenter.EnableAI = false;
+        Listen(BattleEventID.PLAYER_HURT, "hurt", a => a.iData2 + " " + a.iData3 + (a.bData1 ? " crit" : ""));
+
+        // Dodge 50 under rating 100 and crit 0 under resistance 100: both chances at their 2%
+        // floor, so seed 0 hits without a crit. Defence: armour 200 * (1 - 0.25) - attack 120 = 30,
+        // 1 - 30 * 0.0005 = 0.985. Final touch: (1 + 0.10 - 0.05) * 1.15, fire beats wind.
+        // 120 * 0.985 * 1.2075 = 142.7.
+        Hit(battle, hero.idEntity, 310050, monster.idEntity, 0);
+        Assert.Equal(new[] { "hurt " + monster.idEntity + " 142" }, Take());
     }
 }
