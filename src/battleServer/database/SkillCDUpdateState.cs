@@ -54,24 +54,14 @@ namespace battleServer.database
         /// </summary>
         public override void start()
         {
-            if (_Targets.Count == 0)
+            foreach (SkillDynamicObject skill in firstTargetSkillsOfType(getSkillID()))
             {
-                return;
-            }
-
-            PlayerDataBase target = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_Targets[0]);
-            foreach (int uuidSkill in target.SkillList)
-            {
-                SkillDynamicObject skill = Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(uuidSkill);
-                if (skill.idSkillType == getSkillID())
+                float fValue = CDUpdateValue();
+                if (getValueRepresentType() == ESkillStateValueRepresentationType.ePercentage)
                 {
-                    float fValue = CDUpdateValue();
-                    if (getValueRepresentType() == ESkillStateValueRepresentationType.ePercentage)
-                    {
-                        fValue = skill.CDTime * fValue / 100.0f;
-                    }
-                    skill.LeftCDTime = Mathf.Max(0, skill.LeftCDTime + fValue);
+                    fValue = skill.CDTime * fValue / 100.0f;
                 }
+                skill.LeftCDTime = Mathf.Max(0, skill.LeftCDTime + fValue);
             }
         }
     }

@@ -35,19 +35,9 @@ namespace battleServer.database
         /// </summary>
         public override void start()
         {
-            if (_Targets.Count == 0)
+            foreach (SkillDynamicObject skill in firstTargetSkillsOfType(getSkillID()))
             {
-                return;
-            }
-
-            PlayerDataBase target = Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_Targets[0]);
-            foreach (int uuidSkill in target.SkillList)
-            {
-                SkillDynamicObject skill = Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(uuidSkill);
-                if (skill.idSkillType == getSkillID())
-                {
-                    skill.Level += levelValue();
-                }
+                skill.Level += levelValue();
             }
         }
     }

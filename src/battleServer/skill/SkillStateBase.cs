@@ -247,6 +247,25 @@ namespace battleServer.skill
         {
             
         }
+
+        /// <summary>The skills of the given type held by the first target; none without a target.</summary>
+        protected IEnumerable<SkillDynamicObject> firstTargetSkillsOfType(int idSkillType)
+        {
+            if (_Targets.Count == 0)
+            {
+                yield break;
+            }
+
+            PlayerDataBase target = Utils.Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_Targets[0]);
+            foreach (int uuidSkill in target.SkillList)
+            {
+                SkillDynamicObject skill = Utils.Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(uuidSkill);
+                if (skill.idSkillType == idSkillType)
+                {
+                    yield return skill;
+                }
+            }
+        }
         public virtual void clear()
         {
         }
