@@ -213,8 +213,17 @@ end
             {
                 Lua lua = Lua.FromIntPtr(l);
                 object o = toObject(lua, 1);
+                object value = null;
+                if (o is IDictionary)
+                {
+                    value = ((IDictionary)o)[toType(lua, 2, o.GetType().GetGenericArguments()[0])];
+                }
+                else if (o is IList)
+                {
+                    value = ((IList)o)[(int)lua.ToNumber(2)];
+                }
                 lua.PushBoolean(true);
-                pushValue(lua, o is IDictionary ? ((IDictionary)o)[toType(lua, 2, o.GetType().GetGenericArguments()[0])] : o is IList ? ((IList)o)[(int)lua.ToNumber(2)] : null);
+                pushValue(lua, value);
                 return 2;
             }
             catch (Exception e)
