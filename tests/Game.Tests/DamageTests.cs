@@ -37,7 +37,7 @@ public class DamageTests
         Listen(BattleEventID.PLAYER_DEAD, "dead", a => a.iData1.ToString());
         Listen(BattleEventID.LAST_HIT, "lasthit", a => a.iData1.ToString());
         Listen(BattleEventID.ADD_MAGIC_EFFECT, "add", a => a.magicDyn.idMagicEffectType.ToString());
-        // A plain hurt effect has no state and ends at its first update; its end is not listed.
+        // A plain hurt effect has no state and stays until the next of its type replaces it.
         BattleEventsManager.RegisterEvent(BattleEventID.DEL_MAGIC_EFFECT, a =>
         {
             if (a.magicDyn.State != null)
@@ -481,15 +481,17 @@ public class DamageTests
     }
 
     [Fact]
-    public void AScaleWithNoStateEndsAndScalesBack()
+    public void AScaleWithNoStateStaysUntilItIsRemoved()
     {
         PlayerSpawnInfo hero = Spawn(1, 31005, -1, 800, 120);
         PlayerSpawnInfo monster = Spawn(2, 35025, 1, 600, 90);
         Battle3DManager battle = Fight(hero, monster);
-        Row(battle, 1999928, 28, "0", "0", "0", "0", "2");
+        Row(battle, 1999928, 28, "0", "0", "0", "0", "1.6");
         int uuid = battle.MagicEffectDataMgr.addMagicEffect(hero.idEntity, Skill(battle, hero.idEntity, 310051), monster.idEntity, 1999928, 1);
+        BattleScene.Frames(40);
+        Assert.Equal(new Vector3(1.6f, 1.6f, 1.6f), battle.BattlePlayerMgr.getPlayerTrfm(monster.idEntity).localScale);
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(uuid);
         BattleScene.Frames(12);
-        Assert.Null(battle.MagicEffectDataMgr.getDynMagicEffectObj(uuid));
         Assert.Equal(Vector3.one, battle.BattlePlayerMgr.getPlayerTrfm(monster.idEntity).localScale);
     }
 

@@ -376,12 +376,17 @@ namespace battleServer.skill
         }
 
         /// <summary>
-        /// Runs the state, if any, once per call and ends the effect when its duration runs out.
-        /// With no state the duration is 0, so the effect ends at its first update.
+        /// Runs the state once per call and ends the effect when its duration runs out. With no
+        /// state it returns early and never becomes invalid by itself.
         /// </summary>
         public void updateData()
         {
             if (!_bValid)
+            {
+                return;
+            }
+
+            if (_state == null)
             {
                 return;
             }
