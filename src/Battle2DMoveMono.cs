@@ -70,7 +70,8 @@ public class Battle2DMoveMono : MonoBehaviour
         {
             if (tarGo != null)
             {
-                distance = Vector3.Distance(transform.position, tarGo.transform.position);
+                destination = tarGo.transform.position;
+                distance = Vector3.Distance(transform.position, destination);
             }
             else
             {
