@@ -28,6 +28,7 @@ public class Battle3DHPManager : Utils.Singleton<Battle3DHPManager>
         // The lists are only cleared afterwards, so none of them keep references to destroyed
         // sliders.
         UnityEngine.Object.Destroy(_hpRoot);
+        _hpRoot = null;
         _listTeammateUnUseHP.Clear();
         _dicTeammateUsedHP.Clear();
         _listEnemyUnUseHP.Clear();
@@ -47,8 +48,8 @@ public class Battle3DHPManager : Utils.Singleton<Battle3DHPManager>
     void InitRoot()
     {
         UnityEngine.GameObject world = UnityEngine.GameObject.Find("Scene/World");
-        // The root is created only once. After clearData destroys it, Unity's == null check is
-        // true again, so InitData can build a new one.
+        // The root is created only once. After clearData destroys it and clears the reference,
+        // the null check is true again, so InitData can build a new one.
         if(_hpRoot == null)
         {
             _hpRoot = new UnityEngine.GameObject();
