@@ -442,6 +442,10 @@ public class Battle3DHurtManager:Utils.Singleton<Battle3DHurtManager>
 		case ENumberType.eDodge:
 			bMiss = true;
 			break;
+		case ENumberType.eImmunity:
+			Text u = hp.hurtObj.GetComponent<Text>();
+			u.text = "免疫";
+			break;
 		case ENumberType.eHeal:
 			Text s = hp.hurtObj.GetComponent<Text>();
 			s.text = "";
@@ -766,8 +770,7 @@ public class Battle3DHurtManager:Utils.Singleton<Battle3DHurtManager>
 	void onPlayerHurtImmunityEventHandle(BattleEventArgs args)
 	{
 		int _idPlayer = (int)args.iData1;
-		// eImmunity has no case of its own, so it borrows a physical text with its earlier text
-		// left unchanged.
+		// eImmunity borrows a physical text, and CreateHurt sets its own label on it.
 		CreateHurt(_idPlayer,ENumberType.eImmunity,0);
 	}
 	

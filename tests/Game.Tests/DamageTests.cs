@@ -576,6 +576,13 @@ public class DamageTests
         Assert.InRange(Shown("MissText(Clone)").localScale.x, 1.5f, 3f);
         BattleScene.Frames(15);
         Assert.Null(Shown("MissText(Clone)"));
+
+        // An immunity borrows a pooled damage number and shows its own label on it.
+        BattleEventArgs immune = BattleEventArgs.GetOne();
+        immune.iData1 = m;
+        BattleEventsManager.CallEvent(BattleEventID.PLAYER_HURT_IMMUNITY, immune, true);
+        BattleScene.Frames(1);
+        Assert.NotNull(Shown("免疫"));
     }
 
     // The formula the host's Lua script builds when the battle starts.
