@@ -243,6 +243,7 @@ public class Battle3DManager : Singleton<Battle3DManager>
 	{
         Time.fixedDeltaTime = 0.1f;
         _startCheckVictory = false;
+        _startCreateModel = false;
         _bWaitRunToNextWavePos = false;
         // Resetting this lets the next fresh battle start all skill cooldowns again in Step3.
         _bFirstEnter_SkillCD = true;
