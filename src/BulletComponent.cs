@@ -43,7 +43,7 @@ public class BulletComponent
     /// </summary>
     public Vector3 GetForwardByTime(float passTIme)
     {
-        if (passTime >= needTime * 4f / 6f)
+        if (passTIme >= needTime * 4f / 6f)
         {
             return (lockGo.transform.position - bulletGo.transform.position).normalized;
         }
@@ -53,9 +53,9 @@ public class BulletComponent
 
     public Quaternion GetRotateByTime(float passTIme)
     {
-        if(passTime > needTime)
+        if(passTIme > needTime)
         {
-            passTime = needTime;
+            passTIme = needTime;
         }
         if (fireIndex == 1)
         {
