@@ -61,7 +61,8 @@ public class ComponentData : MonoBehaviour
     {
         // Returns the existing component or adds one; DisallowMultipleComponent keeps it to one
         // per object.
-        return go.GetComponent<ComponentData>() ?? go.AddComponent<ComponentData>();
+        ComponentData data = go.GetComponent<ComponentData>();
+        return data != null ? data : go.AddComponent<ComponentData>();
     }
 
     /// <summary>
