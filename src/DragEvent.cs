@@ -111,7 +111,7 @@ public class DragEvent : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         Vector3 globalMousePos;
         RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out globalMousePos);
         // cellShow follows the pointer even while a horizontal drag is passed to the scroll view.
-        cellShow.transform.position = globalMousePos + offSet;
+        if (cellShow != null) cellShow.transform.position = globalMousePos + offSet;
 
         if (sendToLisenerWhenDragHorizontal && bHorizontalDrag)
         {
@@ -136,7 +136,7 @@ public class DragEvent : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
     public void OnEndDrag(PointerEventData eventData)
     {
         GameObject go = null;
-        if (bFindParent)
+        if (bFindParent && eventData.pointerCurrentRaycast.gameObject != null)
         {
             // With bFindParent, the drop target is the parent of the object under the pointer.
             go = eventData.pointerCurrentRaycast.gameObject.transform.parent.gameObject;
@@ -147,7 +147,7 @@ public class DragEvent : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         }
 
         // cellShow is hidden on every drag end, including horizontal ones.
-        cellShow.SetActive(false);
+        if (cellShow != null) cellShow.SetActive(false);
 
         if (sendToLisenerWhenDragHorizontal && bHorizontalDrag)
         {
