@@ -86,6 +86,8 @@ public class DragMon : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        if (eventData.button == PointerEventData.InputButton.Left)
+            valid = false;
         if (onPress != null && eventData.button == PointerEventData.InputButton.Left)
         {
             onPress(gameObject);

@@ -136,6 +136,12 @@ public class UiTests
             mon.OnPointerUp(Pointer(0, endY));
         }
         Assert.Equal(new[] { "press", "up", "press", "swipe" }, log);
+
+        // Without onPress bound, a tap after that swipe still reports up.
+        mon.onPress = null;
+        mon.OnPointerDown(Pointer(0, 100));
+        mon.OnPointerUp(Pointer(0, 100));
+        Assert.Equal("up", log[log.Count - 1]);
     }
 
     [Fact]
