@@ -59,7 +59,7 @@ public class GameHeadLoader : MonoBehaviour {
                 // again.
                 if (File.Exists(string.Format("{0}/Icon/{1}.png", rootPath, kVP.Key)))
                 {
-                    picUrlList.Add(kVP.Key, kVP.Value);
+                    picUrlList[kVP.Key] = kVP.Value;
                 }
             }
         }
