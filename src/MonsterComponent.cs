@@ -321,10 +321,9 @@ public class MonsterComponent
             if (slot != null)
             {
                 // The slot's world position is turned into the parent's local space with
-                // InverseTransformVector, which applies rotation and scale but not the parent's
-                // translation, so this only lines up with localPosition when the parent sits at
-                // the world origin.
-                this.centerPos1 = monsterObj.transform.parent.InverseTransformVector((slot.rawDisplay as GameObject).transform.position);
+                // InverseTransformPoint, which applies the parent's translation, rotation and
+                // scale, so this lines up with localPosition.
+                this.centerPos1 = monsterObj.transform.parent.InverseTransformPoint((slot.rawDisplay as GameObject).transform.position);
                 // Keeps the monster's own local z so the centre point stays on the monster's depth
                 // plane; only x and y come from the slot.
                 this.centerPos1 = new Vector3(this.centerPos1.x, this.centerPos1.y, monsterObj.transform.localPosition.z);
@@ -340,7 +339,7 @@ public class MonsterComponent
             Slot slot = this.model_c.armature.GetSlot(boneName);
             if (slot != null)
             {
-                this.centerPos2 = monsterObj.transform.parent.InverseTransformVector((slot.rawDisplay as GameObject).transform.position);
+                this.centerPos2 = monsterObj.transform.parent.InverseTransformPoint((slot.rawDisplay as GameObject).transform.position);
                 this.centerPos2 = new Vector3(this.centerPos2.x, this.centerPos2.y, monsterObj.transform.localPosition.z);
             }
             else
