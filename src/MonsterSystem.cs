@@ -848,11 +848,11 @@ internal class MonsterSystem : BaseSystem
     /// </summary>
     int OnMonsterSort(MonsterComponent a, MonsterComponent b)
     {
-        if (a.passDis < b.passDis)
+        if (a.passDis > b.passDis)
         {
             return 1;
         }
-        else if (a.passDis >= b.passDis)
+        else if (a.passDis <= b.passDis)
         {
             return -1;
         }

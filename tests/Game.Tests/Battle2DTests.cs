@@ -190,12 +190,12 @@ public class Battle2DTests
     }
 
     [Fact]
-    public void LoopingPathJumpsBackAndTheMonsterFurthestAlongIsDrawnLast()
+    public void LoopingPathJumpsBackAndTheMonsterFurthestAlongIsDrawnFirst()
     {
         _mgr.AddMonsterPath(new[] { 1, 2, 2 }, new[] { 4, 4, 3 }, 0);
         MonsterComponent a = Spawn(1);
         MonsterComponent b = Spawn(2, 2);
-        Assert.Equal(new[] { 1, 0 }, new[] { a.monsterObj.transform.GetSiblingIndex(), b.monsterObj.transform.GetSiblingIndex() });
+        Assert.Equal(new[] { 0, 1 }, new[] { a.monsterObj.transform.GetSiblingIndex(), b.monsterObj.transform.GetSiblingIndex() });
 
         a.bFreeze = true;
         _mgr.SetMonsterPositionByIndex(1, 2);
