@@ -179,7 +179,7 @@ public class SectorAreaBehaviour : MonoBehaviour
 				}
 
 				
-				Vector3 vecPos2Player = tfTarget.position - Position;
+				Vector3 vecPos2Player = tfTarget.position - transform.position;
 
 				Vector3 vecPos2PlayerNoY = new Vector3(vecPos2Player.x, 0.0f, vecPos2Player.z);
 				Vector3 vecForwardPos2PlayerNoY = new Vector3(Forward.x, 0.0f, Forward.z);
@@ -249,7 +249,7 @@ public class SectorAreaBehaviour : MonoBehaviour
 		// An Angle of 90 accepts targets within 45 degrees.
 		if(Angle < 360.0f)
 		{
-			Vector3 vecPos2Player = other.transform.position - Position;
+			Vector3 vecPos2Player = other.transform.position - transform.position;
 			// A zero offset has no direction, so a target exactly at the center is ignored.
 			if(vecPos2Player == Vector3.zero)
 			{
@@ -307,14 +307,14 @@ public class SectorAreaBehaviour : MonoBehaviour
 			case EBehaviourType.eTime:
 				if(Angle < 360.0f)
 				{
-					Vector3 vecPos2Player = other.transform.position - Position;
+					Vector3 vecPos2Player = other.transform.position - transform.position;
 					float fAngle = Vector3.Angle(Forward, vecPos2Player);
 					
 					if(fAngle > Angle / 2)
 					{
-						// A timed-area target outside the cone is dropped from the list without a
+						// A timed-area target outside the cone is dropped from the list with a
 						// remove request.
-						_idListTargets.Remove(csPlayerTarget.idPlayer);
+						removeHittedTarget(csPlayerTarget.idPlayer);
 					}
 				}
 				break;
