@@ -81,10 +81,15 @@ namespace battleAI
             if (_eLogicType == EAIParallelLogicType.eAnd)
             {
                 // Done before removal while the index is still valid; indexes of later children
-                // then refer to the child after them.
+                // are shifted down by one.
                 int idex = _listChildren.IndexOf(node);
                 if (_listEndNodeIdexs.Contains(idex))
                     _listEndNodeIdexs.Remove(idex);
+                for (int i = 0; idex >= 0 && i < _listEndNodeIdexs.Count; i++)
+                {
+                    if (_listEndNodeIdexs[i] > idex)
+                        _listEndNodeIdexs[i]--;
+                }
             }
             base.removeNode(node);
         }

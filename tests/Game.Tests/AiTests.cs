@@ -98,6 +98,18 @@ public class AiTests
         Assert.Equal(EAINodeStatus.eEnd, Tick(or));
         Assert.False(new AIParallelNode(null, EAIParallelLogicType.eAnd, new Cond(false)).access());
 
+        // Removing a child keeps which of the others have ended: only the running one goes on.
+        Act removed = new Act("r0", log, null, run);
+        and = new AIParallelNode(null, EAIParallelLogicType.eAnd);
+        and.addNode(removed);
+        and.addNode(new Act("r1", log));
+        and.addNode(new Act("r2", log, null, run));
+        Tick(and);
+        and.removeNode(removed);
+        log.Clear();
+        Assert.Equal(EAINodeStatus.eEnd, Tick(and));
+        Assert.Equal(new[] { "r2:exec", "r2:exit" }, log);
+
         // A condition holds its parent running while it is false.
         Cond cond = new Cond(false);
         Assert.Equal(EAINodeStatus.eRunning, cond.update());
