@@ -22,6 +22,10 @@ namespace battleAI
             {
                 if (node.access())
                 {
+                    if (null != _activeNode && _activeNode != node)
+                    {
+                        _activeNode.clear();
+                    }
                     _activeNode = node;
                     return true;
                 }
