@@ -116,7 +116,7 @@ namespace battleClient.magicEffect
                         // MoveTowards with a negative step moves away, so a positive horiz_move
                         // pushes the target out.
                         EndPos = Vector3.MoveTowards(dest_Pos, targetPos, -horiz_move);
-                        moveRotation = Quaternion.FromToRotation(dest_Pos, targetPos);
+                        moveRotation = Quaternion.LookRotation(EndPos - dest_Pos);
                     }
                     // 沿着施法目标方向移动horiz_move距离
                     else if (state.eMoveType == SkillMoveState.MoveType.eCloseToCastPlayer)
@@ -134,7 +134,7 @@ namespace battleClient.magicEffect
                             }
                         }
                         EndPos = Vector3.MoveTowards(dest_Pos, targetPos, -horiz_move);
-                        moveRotation = Quaternion.FromToRotation(dest_Pos, targetPos);
+                        moveRotation = Quaternion.LookRotation(EndPos - dest_Pos);
                     }
                     else if (state.eMoveType == SkillMoveState.MoveType.eCastVertical)
                     {
@@ -155,7 +155,7 @@ namespace battleClient.magicEffect
                             vecTargetVertial = castVec;
                         }
                         EndPos = vecTarget + vecTargetVertial.normalized * horiz_move;
-                        moveRotation = Quaternion.FromToRotation(dest_Pos, EndPos);
+                        moveRotation = Quaternion.LookRotation(EndPos - dest_Pos);
                     }
                     else
                     {
