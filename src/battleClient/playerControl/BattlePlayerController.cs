@@ -610,10 +610,10 @@ namespace battleClient.playerControl
             _pNavMeshAgent.CalculatePath(pTrfmTarget.position, path);
             if (path.corners.Length != 0)
             {
-                float fMaxDis = 0;
-                // Keeps the corner farthest from the target that is still within fDis of it. With
-                // the default fDis of 0, only corners at distance zero pass "fDisNew <= fDis", and
-                // none passes "fDisNew > 0", so fMaxDis stays 0 and no destination is set.
+                float fMaxDis = -1;
+                // Keeps the corner farthest from the target that is still within fDis of it. The
+                // end corner at the target itself also counts, so a straight path still sets a
+                // destination.
                 foreach (Vector3 pos in path.corners)
                 {
                     float fDisNew = Vector3.Distance(pTrfmTarget.position, pos);
@@ -626,7 +626,7 @@ namespace battleClient.playerControl
 
                 // Only moves when some corner fell inside the fDis ring. Otherwise the agent keeps
                 // its previous destination and state.
-                if (fMaxDis > 0)
+                if (fMaxDis >= 0)
                 {
                     _pNavMeshAgent.SetDestination(_vecCurTargetPosition);
                     _pNavMeshAgent.isStopped = false;
@@ -1305,7 +1305,8 @@ namespace battleClient.playerControl
                 //interupt all skills
                 interruptAllSkills();
                 //remove shadow
-                _objShadow.SetActive(false);
+                if (_objShadow != null)
+                    _objShadow.SetActive(false);
                 //remove collider
                 if (_objCollider != null)
                     _objCollider.SetActive(false);
