@@ -125,6 +125,10 @@ public class DamageTests
         Assert.Equal(new[] { "dodge " + m }, Take());
         Assert.Equal(164f, HP(battle, m));
 
+        // A healer locked on its enemy still gets its friend when it looks for one.
+        Assert.Equal(m, battle.BattlePlayerMgr.getNearestTargetPlayer(healer.idEntity, battleServer.database.ETargetSelectType.eEnemy));
+        Assert.Equal(hero.idEntity, battle.BattlePlayerMgr.getNearestTargetPlayer(healer.idEntity, battleServer.database.ETargetSelectType.eFriend));
+
         // The heal skill's end stage heals its caster 100 * 0.5 = 50, as a negative hurt, up to max.
         BattleEventArgs args = BattleEventArgs.GetOne();
         args.iData1 = Skill(battle, healer.idEntity, 310061);

@@ -128,13 +128,16 @@ namespace battleClient.playerControl
             {
                 res = _lockTargets[idPlayer];
             }
-            // The lock is kept until its target dies or its data is gone, so the caster does not
-            // switch to whoever is nearer.
+            // The lock is kept until its target dies, its data is gone or it no longer fits the
+            // select type, so the caster does not switch to whoever is nearer.
             if (res != 0)
             {
                 // 锁定目标还活着的时候直接打
                 PlayerDataBase targetData = pdm.getPlayerData(res);
-                if (targetData != null && !targetData.isDead())
+                PlayerDataBase casterData = pdm.getPlayerData(idPlayer);
+                bool sameCamp = targetData != null && casterData != null && targetData.UserCamp == casterData.UserCamp;
+                bool campFits = isSelectEnemyTarget(eTargetSelect) ? !sameCamp : (eTargetSelect != ETargetSelectType.eFriend || sameCamp);
+                if (targetData != null && !targetData.isDead() && targetData.canBeSelected() && campFits)
                 {
                     return res;
                 }
@@ -165,9 +168,9 @@ namespace battleClient.playerControl
                 }
 
                 EUserCamp targetCamp = targetData.UserCamp;
-                // Only eEnemy and eFriend filter by camp; every other select type accepts either
-                // camp here.
-                if (eTargetSelect == ETargetSelectType.eEnemy)
+                // Only enemy select types and eFriend filter by camp; every other select type
+                // accepts either camp here.
+                if (isSelectEnemyTarget(eTargetSelect))
                 {
                     if (targetCamp == casterCamp)
                     {
