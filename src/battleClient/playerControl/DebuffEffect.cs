@@ -219,9 +219,14 @@ namespace battleClient.playerControl
                 default:
                     break;
             }
-            // Invoke calls the default overload, so when the timer ends the component destroys
-            // itself.
-            Invoke("recoverNormalRender", _fDurationTime);
+            // Invoke calls a parameterless wrapper for the default overload, so when the timer
+            // ends the component destroys itself.
+            Invoke("recoverNormalRenderOnTimer", _fDurationTime);
+        }
+
+        void recoverNormalRenderOnTimer()
+        {
+            recoverNormalRender();
         }
 
         /// <summary>
