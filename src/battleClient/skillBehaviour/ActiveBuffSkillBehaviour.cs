@@ -52,9 +52,9 @@ namespace battleClient.skillBehaviour
 			        if (targetRange == ETargetSelectType.eFriend || targetRange == ETargetSelectType.eEnemy)
 			        {
 				        var tfTarget = Utils.Singleton<Battle3DManager>.getInstance().BattlePlayerMgr.getPlayerTrfm(_idTarget);
-				        var targetPosition = tfTarget.position;
-				        float distance = Vector3.Distance(_csPlayerCtrl.transform.position, targetPosition);
-				        if (Utils.Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_idTarget).isDead() ||
+				        float distance = tfTarget != null ? Vector3.Distance(_csPlayerCtrl.transform.position, tfTarget.position) : 0f;
+				        if (tfTarget == null ||
+				            Utils.Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_idTarget).isDead() ||
 				            distance > range)
 				        {
 					        // This can return 0 when nobody is in range, which the check below
@@ -106,11 +106,10 @@ namespace battleClient.skillBehaviour
         /// <param name="skillInfo"></param>
         public override void onSkillCastStartEventHandle(battleServer.skill.SkillDynamicObject skillInfo)
         {
-	        // 401 is the fallback animation when no list is configured; a non-null list must hold
-	        // at least one entry or the indexing throws.
+	        // 401 is the fallback animation when no list is configured or it is empty.
 	        _idAnim = 401;
 	        
-	        if(_animationList != null)
+	        if(_animationList != null && _animationList.Count > 0)
 	        {
 		        var rnd = Random.Range(0, _animationList.Count);
 		        _idAnim = _animationList[rnd];	        	
