@@ -167,7 +167,7 @@ namespace battleClient.skillBehaviour
 		public override void onSkillCastStartEventHandle(battleServer.skill.SkillDynamicObject skillInfo)
 		{
 			_idAnim = 401;
-			if(_animationList != null)
+			if(_animationList != null && _animationList.Count > 0)
 			{
 				// One random index chooses the animation, both bind points and the preloaded
 				// effect together, so these lists must line up by index and be at least as long as
@@ -213,7 +213,7 @@ namespace battleClient.skillBehaviour
 				tfParent = _csPlayerCtrl.transform;
 			}
 
-			if (_animationList.Count > 0 && _objEffectCast != null)
+			if (_animationList != null && _animationList.Count > 0 && _objEffectCast != null)
 			{
 				_objEffect = Instantiate(_objEffectCast, tfParent.position, _csPlayerCtrl.transform.rotation);
 				if (_objEffect != null)
@@ -240,6 +240,7 @@ namespace battleClient.skillBehaviour
 					Update();
 					// StopConnectSkill is scheduled for the same duration as the auto-destroy, so
 					// state returns to idle when the beam expires.
+					CancelInvoke("StopConnectSkill");
 					Invoke("StopConnectSkill", _duration);
 
 					// The hit target is reported once, right when the beam starts, not per frame.
