@@ -81,7 +81,7 @@ public class AreaEffectWrap : MonoBehaviour
 
 				// The grid starts half the width to the left so it is centred sideways on the
 				// origin and runs forward along local Z.
-				var v3Start = new Vector3(-Width / 2f, Position.y, 0);
+				var v3Start = new Vector3(-Width / 2f, 0, 0);
                 
 				// Loops start at 1, so no copies sit on the start edges; with Width 5, Length 10,
 				// Radius 1 the counts are 6 and 11, spacings about 0.83 and 0.91, giving 5 by 10
