@@ -112,7 +112,7 @@ namespace battleClient.skillBehaviour
     {
       _idAnim = (int)EPlayerActionType.eSkillHit;
       _objEffectCast = null;
-      if (_animationList != null)
+      if (_animationList != null && _animationList.Count > 0)
       {
         // An index is picked at random across _animationList. When there are fewer preloaded
         // effects than animations, the last effect is used again; when there are none, no cast
@@ -216,7 +216,7 @@ namespace battleClient.skillBehaviour
 
       // These are stored so onSkillHitTarget can work out how much of the dash is left when it
       // drags a target.
-      _fAssaultSpeed = _csPlayerCtrl.MoveSpeed;
+      _fAssaultSpeed = _fMoveSpeedRatio;
       _fAssaultEndTime = Time.time + estimatedLength;
     }
 
@@ -319,11 +319,17 @@ namespace battleClient.skillBehaviour
           }
 
           BattlePlayerController csMonster = other.transform.parent.gameObject.GetComponent<BattlePlayerController>();
-          // In target mode only the chosen target counts. The hit request is left to the timed
-          // callback, which skips it because _bCollideTarget is now set.
+          // In target mode only the chosen target counts. The hit request is sent here, and the
+          // timed callback skips it because _bCollideTarget is now set.
           if(csMonster != null && csMonster.idPlayer == _idTarget)
           {
             _bCollideTarget = true;
+            _objSkillDyna.EffectAreaCenter = _csPlayerCtrl.transform.position;
+            BattleEventArgs args = BattleEventArgs.GetOne();
+            args.iData1 = _objSkillDyna.UUID;
+            args.iData2 = _idTarget;
+            args.skillStage = _eEffectiveStage;
+            BattleEventsManager.CallEvent(BattleEventID.SKILL_ADD_HIT_TARGET_REQUEST, args);
 
             Destroy(_boxCollider);
 
