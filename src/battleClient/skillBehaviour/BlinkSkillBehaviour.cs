@@ -106,7 +106,7 @@ namespace battleClient.skillBehaviour
       _objEffectCast = null;
       GameObject objEffectCast1 = null;
       string bindPoint1 = "";
-      if (_animationList != null)
+      if (_animationList != null && _animationList.Count > 0)
       {
         int idx = Random.Range(0, _animationList.Count);
         _idAnim = _animationList[idx];
@@ -130,7 +130,8 @@ namespace battleClient.skillBehaviour
 
       // The target is looked up again here. It can be gone by cast time, which leaves trfm null.
       Transform trfm = Battle3DManager.getInstance().BattlePlayerMgr.getPlayerTrfm(_idTarget);
-      _csPlayerCtrl.LookAt(trfm.position);
+      if (trfm != null)
+        _csPlayerCtrl.LookAt(trfm.position);
       if (_objEffectCast != null)
       {
         Transform tfPoint = _csPlayerCtrl.ModelData.getBp(_bindPoint);
