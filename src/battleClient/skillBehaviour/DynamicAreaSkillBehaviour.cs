@@ -98,10 +98,10 @@ namespace battleClient.skillBehaviour
 		public override void onSkillCastStartEventHandle (SkillDynamicObject skillInfo)
 		{
 			_idAnim = 401;
-			if(_animationList != null)
+			if(_animationList != null && _animationList.Count > 0)
 			{
 				// An animation is picked at random from _animationList; 401 is used when no list
-				// is set.
+				// is set or it is empty.
 				int idx = UnityEngine.Random.Range (0, _animationList.Count);
 				_idAnim = _animationList [idx];
 			}
