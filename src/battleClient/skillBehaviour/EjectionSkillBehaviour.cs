@@ -122,7 +122,7 @@ namespace battleClient.skillBehaviour
 		{
 			_idAnim = 401;
 			_nActionIdx = 0;
-			if(_actionList != null)
+			if(_actionList != null && _actionList.Count > 0)
 			{
 				_nActionIdx = UnityEngine.Random.Range (0, _actionList.Count);
 				_idAnim = _actionList [_nActionIdx];
@@ -432,6 +432,8 @@ namespace battleClient.skillBehaviour
 			{
 				if (_historyTargetList.Contains (idTarget))
 					return false;
+				targetType = _objSkillDyna.CfgData.eStartTargetType;
+				if (targetType == ETargetSelectType.eEnemy) targetType = ETargetSelectType.eFriend;
 			}
 			
 			if(targetType == ETargetSelectType.eNull) return false;
