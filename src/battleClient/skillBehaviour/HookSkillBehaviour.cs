@@ -266,10 +266,10 @@ namespace battleClient.skillBehaviour
         {
             //播放起手动画  角色转身到目标方向
             _idAnim = 401;
-            if(_animationList != null)
+            if(_animationList != null && _animationList.Count > 0)
             {
-                // The animation is chosen at random from the list. An empty, non-null list would
-                // make the index out of range.
+                // The animation is chosen at random from the list. An empty list keeps the
+                // default animation.
                 int nIndex = Random.Range(0, _animationList.Count);
                 _idAnim = _animationList[nIndex];
             }
