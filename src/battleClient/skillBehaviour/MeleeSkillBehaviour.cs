@@ -139,7 +139,7 @@ namespace battleClient.skillBehaviour
             _idAnim = 301;
             Transform trans;
 
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 _randomIndex = UnityEngine.Random.Range(0, _animationList.Count);
                 Mathf.Clamp(_randomIndex, 0, _animationList.Count - 1);
@@ -200,7 +200,7 @@ namespace battleClient.skillBehaviour
                 tfBind = _csPlayerCtrl.transform;
             }
 
-            if (_animationList.Count > 0 && _objEffectCast != null)
+            if (_animationList != null && _animationList.Count > 0 && _objEffectCast != null)
             {
                 if (!string.IsNullOrEmpty(_bindPoint))
                 {
