@@ -50,7 +50,7 @@ namespace battleClient.skillBehaviour
 
             _idAnim = 401;
             _nActionIdx = 0;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 _nActionIdx = UnityEngine.Random.Range(0, _animationList.Count);
                 // The chosen index is also used to pick the trajectory start bind point in
