@@ -162,6 +162,10 @@ namespace battleClient.skillBehaviour
                 return;
             }
 
+            // Only damage taken by the skill owner triggers the passive.
+            if (_objSkillDyna == null || idTargetPlayer != _objSkillDyna.idPlayer)
+                return;
+
             checkSkillTarget(idTargetPlayer);
 
             sendSkillNextStageReq(this.UUIDSkill, ESkillStage.eNone);
