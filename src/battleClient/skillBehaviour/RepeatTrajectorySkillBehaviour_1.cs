@@ -60,6 +60,7 @@ namespace battleClient.skillBehaviour
         protected bool _isLastActionEvent;		//是否进行了最后一个动画事件（某些技能会中断施法读条）
         private bool _bTrajectoryStage;
         private GameObject _objCastEffect;
+        private List<ModelAnimationEventData> _startEventList;
 
         #region 功能性函数
         public override void onSkillStartEventHandle(SkillDynamicObject skillInfo)
@@ -150,8 +151,9 @@ namespace battleClient.skillBehaviour
             _nActionIdx = 0;
 
             Transform transTarget = Utils.Singleton<Battle3DManager>.getInstance().BattlePlayerMgr.getPlayerTrfm(_idTarget);
-            // Rotates the transform directly toward the target's position.
-            _csPlayerCtrl.transform.LookAt(transTarget);//施法朝向
+            // Rotates the transform directly toward the target's position, if there is a target.
+            if (transTarget != null)
+                _csPlayerCtrl.transform.LookAt(transTarget);//施法朝向
 
             Model model = _csPlayerCtrl.ModelData;
             _csPlayerCtrl.ActionState = EBattlePlayerActionState.eSkilling;
@@ -163,6 +165,7 @@ namespace battleClient.skillBehaviour
             {
                 eventList = model.getAnimEvents(301);
             }
+            _startEventList = eventList;
             StartCoroutine("animationEventHandle", eventList);
 
             //音效
@@ -203,7 +206,7 @@ namespace battleClient.skillBehaviour
                     fTime = v.fTime;
                     // The start clip's "end" event reports the cast stage; its other events are
                     // ignored.
-                    if (v.idAnimation == _startAction)
+                    if (v.idAnimation == _startAction || events == _startEventList)
                     {
                         if (v.strEventName == "end")
                         {//直接进入到下一阶段，因为重复动作不需要等待动画事件回调
@@ -280,6 +283,7 @@ namespace battleClient.skillBehaviour
         {
             Model model = _csPlayerCtrl.ModelData;
             model.playAnimationsAndReset(new int[] { _endAction }, 0, 0.3f);
+            _startEventList = null;
             List<ModelAnimationEventData> eventList2 = model.getAnimEvents(_endAction);
             StartCoroutine("animationEventHandle", eventList2);
         }
@@ -288,7 +292,7 @@ namespace battleClient.skillBehaviour
         {
             //释放弹道中途作业
             PlayerDataBase dataBase = Utils.Singleton<Battle3DManager>.getInstance().PlayerDataMgr.getPlayerData(_idTarget);
-            var isDead = dataBase == null || dataBase.isDead();
+            var isDead = _objSkillDyna.CfgData.eTargetScopeType == ESKillTargetScopeType.eSingle && (dataBase == null || dataBase.isDead());
             // Non-short-circuit | so both checks are evaluated; when the count is reached or the
             // target is dead, pending calls are cancelled and the end animation starts
             // immediately.
