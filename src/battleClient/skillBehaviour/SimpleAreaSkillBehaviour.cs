@@ -180,11 +180,11 @@ namespace battleClient.skillBehaviour
         {
             if (_bPlayAllEffects)
             {
-                // Play-all mode walks _castEffectNames, so _preLoadEffects, _effectsTime and
-                // _castEffectBindPoints must each have at least as many entries.
+                // Play-all mode walks _castEffectNames, so _effectsTime and _castEffectBindPoints
+                // must each have at least as many entries; names past _preLoadEffects spawn nothing.
                 for (int i = 0; i < _castEffectNames.Count; i++)
                 {
-                    GameObject objEffectCast = _preLoadEffects[i];
+                    GameObject objEffectCast = i < _preLoadEffects.Count ? _preLoadEffects[i] : null;
                     _destroyEffectTime = _effectsTime[i];
                     addCastEffect(objEffectCast, _castEffectBindPoints[i], _effectsTime[i]);
                 }
@@ -212,10 +212,10 @@ namespace battleClient.skillBehaviour
             // 401 is the fallback animation id when no animation list is configured.
             _idAnim = 401;
             _objEffectCast = null;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 // The rolled index also picks the cast effect, bind point and lifetime in
-                // castEffectProcess. An empty list here would make the next line throw.
+                // castEffectProcess. An empty list keeps the fallback animation id.
                 _nIdx = Random.Range(0, _animationList.Count);
                 _idAnim = _animationList[_nIdx];
             }
