@@ -1265,7 +1265,8 @@ namespace battleClient.skillBehaviour
         public void InitObjectData(object skillBase, string heroTypeID, string skillID)
         {
             LuaTable skillLuaTable = GetSkillLuaTable(heroTypeID, skillID);
-            InitDataFromLuaTable(skillBase, skillLuaTable);
+            if (skillLuaTable != null)
+                InitDataFromLuaTable(skillBase, skillLuaTable);
         }
 
         /// <summary>
@@ -1281,7 +1282,8 @@ namespace battleClient.skillBehaviour
                 heroTypeID = magicTypeID.Substring(1, magicTypeID.Length - 2);
             }
             LuaTable skillLuaTable = GetSkillLuaTable(heroTypeID, magicTypeID);
-            InitDataFromLuaTable(magicBase, skillLuaTable);
+            if (skillLuaTable != null)
+                InitDataFromLuaTable(magicBase, skillLuaTable);
         }
 
         /// <summary>
