@@ -121,7 +121,7 @@ namespace battleClient.skillBehaviour
         public override void onSkillCastStartEventHandle(SkillDynamicObject skillInfo)
         {
             _idAnim = 401;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 int nIdx = Random.Range(0, _animationList.Count);
                 _idAnim = _animationList[nIdx];
