@@ -131,10 +131,11 @@ namespace battleClient.skillBehaviour
                 tfEffectStart = _csPlayerCtrl.transform;
 
             }
-            // The effect is spawned only when animations are configured. It gets no AutoDestroy,
-            // so it is not removed here.
+            // The effect is spawned only when animations are configured. It gets no AutoDestroy;
+            // the next cast replaces it and an interrupt removes it.
             if (_animationList.Count > 0 && _objEffectCast != null)
             {
+                if (_objEffect != null) Destroy(_objEffect);
                 _objEffect = Instantiate(_objEffectCast, tfEffectStart.position, _csPlayerCtrl.transform.rotation) as GameObject;
                 if (_objEffect != null)
                 {
@@ -174,6 +175,7 @@ namespace battleClient.skillBehaviour
         public override void onSkillInterruptedEventHandle(int uuidSkill)
         {
             base.onSkillInterruptedEventHandle(uuidSkill);
+            if (_objEffect != null) { Destroy(_objEffect); _objEffect = null; }
         }
     }
 
