@@ -161,6 +161,8 @@ namespace battleClient.skillBehaviour
         }
         void OnTriggerEnter(Collider other)
         {
+            if (!_bActive)
+                return;
             //如果是发射者，跳过
             if (other.transform.parent == TfPlayer)
                 return;
