@@ -100,7 +100,7 @@ namespace battleClient.skillBehaviour
             // Clip 401 is the default when no animation list is set.
             _idAnim = 401;
             _nActionIdx = 0;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 _nActionIdx = UnityEngine.Random.Range(0, _animationList.Count);
                 _idAnim = _animationList[_nActionIdx];
