@@ -46,7 +46,7 @@ namespace battleClient.skillBehaviour
         public override void onSkillCastStartEventHandle(SkillDynamicObject skillInfo)
         {
             _idAnim = 401;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 int m = UnityEngine.Random.Range(0, _animationList.Count);
                 _idAnim = _animationList[m];
@@ -205,6 +205,10 @@ namespace battleClient.skillBehaviour
             if (Singleton<Battle3DManager>.getInstance().preloadMgr != null)
             {
                 _objEffectCast = Singleton<Battle3DManager>.getInstance().preloadMgr.getPreloadedEffect(_castEffectName);
+                if (!string.IsNullOrEmpty(_weaponEffectName))
+                {
+                    _objEffectWeapon = Singleton<Battle3DManager>.getInstance().preloadMgr.getPreloadedEffect(_weaponEffectName);
+                }
             }
         }
     }
