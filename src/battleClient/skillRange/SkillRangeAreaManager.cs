@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using battlebase;
 using battleBaseDefine;
@@ -11,6 +12,7 @@ namespace battleClient.skillRange
     public class SkillRangeAreaManager
     {
         readonly string SKILL_RANGE_AREAM_TF_NAME = "skillRangeAreaDraw";//绘制技能范围Texture的相关脚本，在DrawRange.cs     Panel中的glRange/camera中
+        private Dictionary<int, GameObject> m_targetRangeObjs = new Dictionary<int, GameObject>();
         ////界面上显示范围线是依据Scene窗口中的CfmUiRoot/RoundTable/CfmSlots的子物体： UIBattleObject的ScriptAboutLogic/HeroSkill.cs
 
         public void initialize()
@@ -47,10 +49,24 @@ namespace battleClient.skillRange
                         // find the old child by name.
                         Object.DestroyImmediate(oldRangeObj.gameObject);
                     }
+                    GameObject targetRangeObj;
+                    if (m_targetRangeObjs.TryGetValue(idPlayer, out targetRangeObj))
+                    {
+                        if (targetRangeObj != null)
+                        {
+                            Object.DestroyImmediate(targetRangeObj);
+                        }
+                        m_targetRangeObjs.Remove(idPlayer);
+                    }
                     return;
                 }
 
                 // At most one range object per hero; while one exists, a show event does nothing.
+                GameObject existingTargetObj;
+                if (m_targetRangeObjs.TryGetValue(idPlayer, out existingTargetObj) && existingTargetObj != null)
+                {
+                    return;
+                }
                 if (skillObj.Find(SKILL_RANGE_AREAM_TF_NAME) == null)
                 {
                     SkillDynamicObject dynSkillObj = Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(idSkill);
@@ -96,6 +112,12 @@ namespace battleClient.skillRange
                        GameObject drawObj = Object.Instantiate(Resources.Load("SkillRangeAreaDraw/SkillRangeAreaDraw") as GameObject) as GameObject;
                         drawObj.name = SKILL_RANGE_AREAM_TF_NAME;
                         drawObj.transform.parent = parentObj;
+                        // One drawn at a target without a lifetime is kept here, since hide and the
+                        // check above cannot find it under the caster.
+                        if (parentObj != skillObj && duration <= 0f)
+                        {
+                            m_targetRangeObjs[idPlayer] = drawObj;
+                        }
                         drawObj.transform.localPosition = new Vector3(0, 0, 0);
                         drawObj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                         DrawRange drawRange = drawObj.GetComponent<DrawRange>();
@@ -236,9 +258,9 @@ namespace battleClient.skillRange
                     Transform oldRangeObj = skillObj.Find(SKILL_RANGE_AREAM_TF_NAME);
                     if (oldRangeObj != null)
                     {
-                        // Destroy takes effect at the end of the frame, so a show call in the same
-                        // frame still finds this object and draws nothing new.
-                        Object.Destroy(oldRangeObj.gameObject);
+                        // Destroyed immediately so that a show call in the same frame does not
+                        // find the old child by name.
+                        Object.DestroyImmediate(oldRangeObj.gameObject);
                     }
                 }
             }
