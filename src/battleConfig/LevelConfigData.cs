@@ -189,9 +189,9 @@ namespace battleConfig
                         // non-numeric value makes float.Parse throw and stops the load.
                         if(!strTriggerTime.Equals(""))
                         {
-                            // float.Parse uses the current culture, so the decimal separator in
-                            // the file must match it.
-                            float fTriggerTime = float.Parse(strTriggerTime);
+                            // float.Parse uses the invariant culture, so the file must use a dot
+                            // as the decimal separator.
+                            float fTriggerTime = float.Parse(strTriggerTime, System.Globalization.CultureInfo.InvariantCulture);
                             info.TriggerTime = fTriggerTime;
                         }
                         else
@@ -284,9 +284,9 @@ namespace battleConfig
             // Needs at least three comma-separated parts, or indexing throws; a bad number makes
             // Convert.ToSingle throw.
             string[] xPosAxisArray = value.Split(',');
-            xPos.x = System.Convert.ToSingle(xPosAxisArray[0]);
-            xPos.y = System.Convert.ToSingle(xPosAxisArray[1]);
-            xPos.z = System.Convert.ToSingle(xPosAxisArray[2]);
+            xPos.x = System.Convert.ToSingle(xPosAxisArray[0], System.Globalization.CultureInfo.InvariantCulture);
+            xPos.y = System.Convert.ToSingle(xPosAxisArray[1], System.Globalization.CultureInfo.InvariantCulture);
+            xPos.z = System.Convert.ToSingle(xPosAxisArray[2], System.Globalization.CultureInfo.InvariantCulture);
 
             return xPos;
         }
