@@ -312,6 +312,13 @@ public class DamageTests
         Assert.Equal(1f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
         Assert.True(HP(battle, m) <= 540f);
 
+        // On a zero attribute the change is added to zero, and taken off again to zero.
+        target.setAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED, 0f);
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390884, 1);
+        Assert.Equal(0.5f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
+        BattleScene.Frames(41);
+        Assert.Equal(0f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
+
         // Damage immunity absorbs a hit; a taunt turns the target on the caster; a conjure summons a
         // unit of the caster's camp.
         battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390886, 1);

@@ -152,8 +152,9 @@ namespace battleServer.database
             }
 
             float attrValue = target.getAttribute<float>(_idAttribute);
+            float fBaseValue = attrValue;
             // A zero attribute is treated as 1 so that the percentage and the ratio below have no
-            // zero divisor. This also means a zero base gets written as 1 plus the change.
+            // zero divisor. The attribute itself is still written from its real base.
             if (Mathf.Approximately(attrValue, 0))
             {
                 attrValue = 1;
@@ -176,7 +177,7 @@ namespace battleServer.database
                 _fRelevantChangeValue = _nRelevantDirection * _fRelevantValue * _fChangeValue / 100.0f * fScaleRelevant;
             }
 
-            target.setAttribute<float>(_idAttribute, attrValue + _fChangeValue);
+            target.setAttribute<float>(_idAttribute, fBaseValue + _fChangeValue);
             // Ratio of new to old value, sent to the attack and move speed listeners. For example,
             // 50 becomes 60 gives 1.2.
             float fNewValue = (attrValue + _fChangeValue) / attrValue;
@@ -190,11 +191,12 @@ namespace battleServer.database
             if (target.checkAttribute(_idRelevantAttribute))
             {
                 float fValue2 = target.getAttribute<float>(_idRelevantAttribute);
+                float fBaseValue2 = fValue2;
                 if (Mathf.Approximately(fValue2, 0))
                 {
                     fValue2 = 1;
                 }
-                target.setAttribute<float>(_idRelevantAttribute, fValue2 + _fRelevantChangeValue);
+                target.setAttribute<float>(_idRelevantAttribute, fBaseValue2 + _fRelevantChangeValue);
 
                 fNewValue = (fValue2 + _fRelevantChangeValue) / fValue2;
                 onAtkOrMoveSpeedChange(idTarget, _idRelevantAttribute, fNewValue);
@@ -224,11 +226,15 @@ namespace battleServer.database
             if (target.checkAttribute(_idAttribute))
             {
                 float attrValue = target.getAttribute<float>(_idAttribute);
-                target.setAttribute(_idAttribute, attrValue - _fChangeValue);
+                float fBaseValue = attrValue - _fChangeValue;
+                target.setAttribute(_idAttribute, fBaseValue);
 
-                // The ratio is taken against the current value. If the current value is 0 the
-                // ratio divides by zero.
-                float fNewValue = (attrValue - _fChangeValue) / attrValue;
+                // The ratio is the inverse of the one start() sent, which counted a zero base as 1.
+                if (Mathf.Approximately(fBaseValue, 0))
+                {
+                    fBaseValue = 1;
+                }
+                float fNewValue = fBaseValue / (fBaseValue + _fChangeValue);
                 onAtkOrMoveSpeedChange(idTarget, _idAttribute, fNewValue);
                 if (_idAttribute == (int)AttributeDefine.eCritig || _idAttribute == (int)AttributeDefine.eDodge)
                 {
@@ -239,9 +245,14 @@ namespace battleServer.database
             if (target.checkAttribute(_idRelevantAttribute))
             {
                 float fValue2 = target.getAttribute<float>(_idRelevantAttribute);
-                target.setAttribute<float>(_idRelevantAttribute, fValue2 - _fRelevantChangeValue);
+                float fBaseValue2 = fValue2 - _fRelevantChangeValue;
+                target.setAttribute<float>(_idRelevantAttribute, fBaseValue2);
 
-                float fNewValue = (fValue2 - _fRelevantChangeValue) / fValue2;
+                if (Mathf.Approximately(fBaseValue2, 0))
+                {
+                    fBaseValue2 = 1;
+                }
+                float fNewValue = fBaseValue2 / (fBaseValue2 + _fRelevantChangeValue);
                 onAtkOrMoveSpeedChange(idTarget, _idRelevantAttribute, fNewValue);
                 if (_idRelevantAttribute == (int)AttributeDefine.eCritig ||
                     _idRelevantAttribute == (int)AttributeDefine.eDodge)
