@@ -42,8 +42,9 @@ namespace battleServer.database
 
         public float suckValue(int nHurtValue)
         {
-            // The pool is reduced before hpRecovery runs, so the recovery uses the remaining pool
-            // value after this hit.
+            // hpRecovery runs before the pool is reduced, so the recovery uses the pool value
+            // before this hit.
+            float fHeal = hpRecovery(nHurtValue);
             _fLeft -= nHurtValue;
             if (_fLeft <= 0)
             {
@@ -55,7 +56,7 @@ namespace battleServer.database
             }
 
             // Returns the damage after subtracting the healed part, not the pool remainder.
-            return nHurtValue - hpRecovery(nHurtValue);
+            return nHurtValue - fHeal;
         }
     
         public float hpRecovery(int nHurtValue)
