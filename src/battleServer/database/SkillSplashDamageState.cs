@@ -84,6 +84,11 @@ namespace battleServer.database
             int[] arrSelectPlayers = castCtrl.getTargetWithCustomerCondition(splashTargetSelect);
             foreach(int idSplashTarget in arrSelectPlayers)
             {
+                if (idSplashTarget == idHurtTarget)
+                {
+                    continue;
+                }
+
                 // Each splash is rounded up separately. For example, 0.4 * 25 = 10, while 0.4 * 26
                 // = 10.4 rounds to 11.
                 int nSplashDamage = Mathf.CeilToInt(splashRatio() * nHurtValue);
