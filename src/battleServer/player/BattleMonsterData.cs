@@ -24,6 +24,7 @@ namespace battleServer.player
 		/// </summary>
 		private int[] _WorldBossStageTimes;				// 30% 80% 100% -> [0,30,80,100]
 		private int[] _WorldBossStageParams;			// 100% 110% 120% -> [0,100,110,120]
+		private float? _fWorldBossBaseAtk;
 		private int _idHero;
 		
 		public				BattleMonsterData(int idPlayer):
@@ -127,9 +128,13 @@ namespace battleServer.player
 			{
 				_eWorldBossStage = (EWorldBossStage)nIdxInTime;
 				float fAtpk = this.getAttribute<float>(HeroData.HeroAttrType.HERO_ATTR_ATK);
-				// The multiplier is applied to the current attack, not a base value, so stages
-				// compound: params 100 then 110 give 100 * 110 times the start.
-				fAtpk *= nParam;
+				if(!_fWorldBossBaseAtk.HasValue)
+				{
+					_fWorldBossBaseAtk = fAtpk;
+				}
+				// The param is a percentage applied to the attack held before the first stage change,
+				// so stages do not compound: param 110 gives 1.1 times the start.
+				fAtpk = _fWorldBossBaseAtk.Value * nParam / 100f;
 				this.setAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_ATK, fAtpk);
 			}
 		}
