@@ -149,6 +149,7 @@ namespace battleServer.skill
                 // The factory's result is stored as it is, so a stage can map to null;
                 // getStageProcessor then returns null for it.
                 _dictStageProcessor[stage] = skillDynMgr.StageFactoryMgr.getStageProcessor(idSkillType, stage);
+                _listStageProcessors.Add(_dictStageProcessor[stage]);
             }
         }
 
@@ -301,8 +302,8 @@ namespace battleServer.skill
 
             if (_eStatus == ESkillStatus.eRunning)
             {
-                // Only processors in _listStageProcessors are updated; processors in the stage
-                // dictionary run here only if they are also added to that list.
+                // Every stage processor from the dictionary is also in _listStageProcessors, so
+                // each active one is updated here.
                 foreach (SkillStageProcessorBase processor in _listStageProcessors)
                 {
                     if (processor!=null && processor.Active)
