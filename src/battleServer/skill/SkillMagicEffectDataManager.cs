@@ -187,8 +187,8 @@ namespace battleServer.skill
 				// cannot miss.
 				SkillDynamicMagicEffectObject dynObj = this._dictData[uuidDynMagicEffect];
 				// Random.Range with ints excludes the upper bound and yields 1..100, so
-				// nProbablity 30 passes for rolls 1..29, a 29% chance; 101 or more always passes.
-				if(legal && Random.Range(1,101) < dynObj.CfgData.nProbablity)
+				// nProbablity 30 passes for rolls 1..30, a 30% chance; 100 or more always passes.
+				if(legal && Random.Range(1,101) <= dynObj.CfgData.nProbablity)
 				{
 					dynObj.idPlayer = idPlayer;
 					dynObj.setTarget(idTargetsArray);
@@ -325,6 +325,7 @@ namespace battleServer.skill
 					}
 				}
 			}
+			_listDicIndex.Clear();
 		}
 
 		/// <summary>
@@ -345,6 +346,7 @@ namespace battleServer.skill
 					}
 				}
 			}
+			_listDicIndex.Clear();
 		}
 
 
