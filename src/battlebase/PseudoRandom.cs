@@ -51,17 +51,9 @@ namespace battlebase
             ///仿伪概率分布,参数计算：
             ///p（百分比概率）的百位，记录“p的百位”出现的次数（例：当p=1时，次数=1;当p=2时，次数=2;当p=101时，次数=3;当p=102时，次数=4;.）
             ///  目的：以便p跨级后，通过此次数，计算出p在当前级别所占的相对概率
-            ///起始概率相对位置N = ((n - 50) / 5) + 1;
-            ///当前c需要的概率相对位置H = (n / 5) + N;
+            ///当前c需要的概率相对位置H = n / 5;
             ///C = 相对概率表[(5 * H)];
-            uint N = 0; //此达到开始出现相对概率概数的初始相对位置
-            if (p >= 50)
-            {
-                // At 50 and above the lookup index is shifted further up, e.g. p=60 gives N=3 and
-                // H=12+3=15, so the key is 75 rather than 60.
-                N = (p - 50) / 5 + 1;
-            }
-            uint H = p / 5 + N; //计算出概率所在的相对位置
+            uint H = p / 5; //计算出概率所在的相对位置
             uint R = p % 5;		//参与计算的概率修正值
             float f = 2.5f;
 
@@ -117,7 +109,7 @@ namespace battlebase
         public bool check()
         {
             //随机概率，记录次数，并累加概率值
-            _p += _c * (_bPseudo ? _n++ : 0);
+            _p = _c * (_bPseudo ? ++_n : 1);
 
             // _p太小时，直接返回false
             if (LocalMathf.Approximately(_p, 0f)) return false;

@@ -58,13 +58,13 @@ public class CoreTests
     [Fact]
     public void PseudoRandomFollowsTheTableAndRaisesTheChanceAfterMisses()
     {
-        Assert.Equal(0.29509f, PseudoQueryP2C.queryC(50));
+        Assert.Equal(0.25701f, PseudoQueryP2C.queryC(50));
         Assert.Equal(0.01475f, PseudoQueryP2C.queryC(12));
         Assert.Equal(0.03221f, PseudoQueryP2C.queryC(13));
         Assert.Equal(0.3f, PseudoQueryP2C.queryC(30, false));
         Assert.Equal(1f, PseudoQueryP2C.queryC(100));
 
-        // After n misses in a row the chance is C * (1 + 0 + 1 + ... + n).
+        // After n misses in a row the chance is C * (n + 1).
         UnityEngine.Random.InitState(7);
         System.Random same = new System.Random(7);
         PseudoRandom roll = new PseudoRandom(25);
@@ -74,13 +74,12 @@ public class CoreTests
         int procs = 0;
         for (int i = 0; i < 40; i++)
         {
-            p += c * misses;
+            p = c * (misses + 1);
             bool expected = (float)same.NextDouble() <= p;
             Assert.Equal(expected, roll.check());
             if (expected)
             {
                 procs++;
-                p = c;
                 misses = 0;
             }
             else
