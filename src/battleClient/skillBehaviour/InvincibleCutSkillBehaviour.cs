@@ -85,7 +85,7 @@ namespace battleClient.skillBehaviour
             _idAnim = 401;
 
             _objEffectCast = null;
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 int nIndex = UnityEngine.Random.Range(0, _animationList.Count);
 

@@ -101,12 +101,12 @@ namespace battleClient.skillBehaviour
         public override void onSkillCastStartEventHandle(SkillDynamicObject skillInfo)
         {
 
-            // Default animation when _animationList is null; _nActionIdx then stays 0 and picks
-            // the first start bind point.
+            // Default animation when _animationList is null or empty; _nActionIdx then stays 0
+            // and picks the first start bind point.
             _idAnim = 401;
             _nActionIdx = 0;
 
-            if (_animationList != null)
+            if (_animationList != null && _animationList.Count > 0)
             {
                 // The chosen index also selects the projectile start bind point in
                 // createTrajectory, so the two lists are matched by position.
