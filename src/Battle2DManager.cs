@@ -49,8 +49,8 @@ public class Battle2DManager : MonoBehaviour
 		/// </summary>
 		public MapPath(int[] x, int[] y, int sizeX, int sizeY, int loopIndex)
 		{
-			int num = 0;
-			int num2 = 0;
+			int prevX = 0;
+			int prevY = 0;
 			LoopIndex = loopIndex;
 			for (int i = 0; i < x.Length; i++)
 			{
@@ -65,9 +65,9 @@ public class Battle2DManager : MonoBehaviour
 				// down. Any change in x wins over y. A repeated cell gives down.
 				if (i != 0)
 				{
-					if (x[i] != num)
+					if (x[i] != prevX)
 					{
-						if (x[i] - num > 0)
+						if (x[i] - prevX > 0)
 						{
 							_pointList[i - 1].SetForward(Vector3.right);
 						}
@@ -76,7 +76,7 @@ public class Battle2DManager : MonoBehaviour
 							_pointList[i - 1].SetForward(Vector3.left);
 						}
 					}
-					else if (y[i] - num2 > 0)
+					else if (y[i] - prevY > 0)
 					{
 						_pointList[i - 1].SetForward(Vector3.up);
 					}
@@ -87,8 +87,8 @@ public class Battle2DManager : MonoBehaviour
 				}
 				// The previous cell is only read when i is not 0, so its starting value of 0 never
 				// matters.
-				num = x[i];
-				num2 = y[i];
+				prevX = x[i];
+				prevY = y[i];
 			}
 		}
 	}
@@ -248,9 +248,9 @@ public class Battle2DManager : MonoBehaviour
 		if (_dicHeroObject.ContainsKey(heroId) && _dicMonsterObject.ContainsKey(monsterId))
 		{
 			HeroComponent heroComponent = _dicHeroObject[heroId];
-			int num = 0;
+			int flipSide = 0;
 			// With pos5 present, the tower faces the monster by flipping scale x. Towers 102 and
-			// 201 also get a per-side local position. num 5 marks the flipped side.
+			// 201 also get a per-side local position. flipSide 5 marks the flipped side.
 			if (heroComponent.pos5 != null)
 			{
 				if (heroComponent.FirePos.transform.position.x > _dicMonsterObject[monsterId].monsterObj.transform.position.x)
@@ -264,7 +264,7 @@ public class Battle2DManager : MonoBehaviour
 					{
 						heroComponent.towerObj.transform.localPosition = new Vector3(10.8f, 16.9f, 0f);
 					}
-					num = 5;
+					flipSide = 5;
 				}
 				else
 				{
@@ -277,27 +277,27 @@ public class Battle2DManager : MonoBehaviour
 					{
 						heroComponent.towerObj.transform.localPosition = new Vector3(3.6f, 16.9f, 0f);
 					}
-					num = 0;
+					flipSide = 0;
 				}
 				GameObject firePosByIndex = heroComponent.GetFirePosByIndex(0);
 				// The angle between fire point 0's direction and the monster, from 0 to 180. It is
 				// bucketed at 35, 85, 135 and 170 into fire point indices 0 to 4.
-				float num2 = Vector3.Angle(firePosByIndex.transform.position - heroComponent.FirePos.transform.position, _dicMonsterObject[monsterId].monsterObj.transform.position - heroComponent.FirePos.transform.position);
+				float angle = Vector3.Angle(firePosByIndex.transform.position - heroComponent.FirePos.transform.position, _dicMonsterObject[monsterId].monsterObj.transform.position - heroComponent.FirePos.transform.position);
 				int index = 0;
 				float args = 0f;
-				if (num2 <= 35f)
+				if (angle <= 35f)
 				{
 					index = 0;
 				}
-				else if (num2 <= 85f)
+				else if (angle <= 85f)
 				{
 					index = 1;
 				}
-				else if (num2 <= 135f)
+				else if (angle <= 135f)
 				{
 					index = 2;
 				}
-				else if (num2 <= 170f)
+				else if (angle <= 170f)
 				{
 					index = 3;
 				}
@@ -306,13 +306,13 @@ public class Battle2DManager : MonoBehaviour
 					index = 4;
 				}
 				// For an angle of 30, args is 60 facing right and 120 when flipped.
-				if (num == 0)
+				if (flipSide == 0)
 				{
-					args = 90f - num2;
+					args = 90f - angle;
 				}
 				else
 				{
-					args = 90f + num2;
+					args = 90f + angle;
 				}
 				firePosByIndex = heroComponent.GetFirePosByIndex(index);
 				FireBullet(heroComponent.heroId, heroComponent.bulletType, firePosByIndex, _dicMonsterObject[monsterId].monsterObj, monsterId, args, 1, bSkillBullet, randomX, randomY);
@@ -387,7 +387,7 @@ public class Battle2DManager : MonoBehaviour
 	/// </summary>
 	public int IsMonsterTypeAlive(int monsterType)
 	{
-		int num = 0;
+		int count = 0;
 		Dictionary<int, MonsterComponent>.Enumerator enumerator = _dicMonsterObject.GetEnumerator();
 		for (int i = 0; i < _dicMonsterObject.Count; i++)
 		{
@@ -396,11 +396,11 @@ public class Battle2DManager : MonoBehaviour
 				MonsterComponent value = enumerator.Current.Value;
 				if (value.MonsterType == monsterType && value.status != 6)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void SetBulletToFly(int heroId)

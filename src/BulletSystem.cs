@@ -132,16 +132,16 @@ class BulletSystem : BaseSystem
     /// </summary>
     public bool CheckCanFireBullet(int heroId,int bulletType)
     {
-        int num = 0;
+        int idleCount = 0;
         if (manager._dicBulletObject.ContainsKey(heroId))
         {
             for (int i = 0; i < manager._dicBulletObject[heroId].Count; i++)
             {
                 if (manager._dicBulletObject[heroId][i].status == 0)
                 {
-                    num++;
+                    idleCount++;
                 }
-                if(num>=3)
+                if(idleCount>=3)
                 {
                     return true;
                 }

@@ -18,10 +18,10 @@ public class Outline8 : Shadow
 		vh.GetUIVertexStream(list);
 		// The original vertices plus eight offset copies make nine times the count. Reserving this
 		// up front avoids regrowth while copies are appended.
-		int num = list.Count * 9;
-		if (list.Capacity < num)
+		int capacity = list.Count * 9;
+		if (list.Capacity < capacity)
 		{
-			list.Capacity = num;
+			list.Capacity = capacity;
 		}
 		// Each pass works on [start, Count), the block the previous pass left at the end. With 6
 		// vertices the list grows 6, 12, … 54. The eight offsets cover all eight directions around
@@ -30,24 +30,24 @@ public class Outline8 : Shadow
 		int count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, base.effectDistance.x, base.effectDistance.y);
 		start = count;
-		int num2 = list.Count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, base.effectDistance.x, 0f);
-		start = num2;
-		int num3 = list.Count;
+		start = count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, base.effectDistance.x, -base.effectDistance.y);
-		start = num3;
-		int num4 = list.Count;
+		start = count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, 0f, -base.effectDistance.y);
-		start = num4;
-		int num5 = list.Count;
+		start = count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, 0f - base.effectDistance.x, base.effectDistance.y);
-		start = num5;
-		int num6 = list.Count;
+		start = count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, 0f, base.effectDistance.y);
-		start = num6;
-		int num7 = list.Count;
+		start = count;
+		count = list.Count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, 0f - base.effectDistance.x, 0f - base.effectDistance.y);
-		start = num7;
+		start = count;
 		base.ApplyShadowZeroAlloc(list, base.effectColor, start, list.Count, 0f - base.effectDistance.x, 0f);
 		vh.Clear();
 		vh.AddUIVertexTriangleStream(list);

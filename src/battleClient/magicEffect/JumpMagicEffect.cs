@@ -102,9 +102,9 @@ namespace battleClient.magicEffect
         private Vector3 TargetPositionToReal(GameObject _target, Vector3 pos)
         {
             // Degrees are converted to radians; the parent must exist or this throws.
-            float num2 = (_target.transform.parent.localEulerAngles.x * 3.1415927f) / 180.0f;
-            float distsPosY = JumpHight * Mathf.Sin(num2);
-            float distsPosZ = JumpHight * Mathf.Cos(num2);
+            float radian = (_target.transform.parent.localEulerAngles.x * Mathf.PI) / 180.0f;
+            float distsPosY = JumpHight * Mathf.Sin(radian);
+            float distsPosZ = JumpHight * Mathf.Cos(radian);
 
             return new Vector3(0, -distsPosY, distsPosZ) + pos;
         }
