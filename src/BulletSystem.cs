@@ -120,9 +120,9 @@ class BulletSystem : BaseSystem
         {
             if (forward.x < 0f)
             {
-                return new Vector3(0f, 0f, Mathf.Atan(forward.y / forward.x) * 57.29578f + 180f);
+                return new Vector3(0f, 0f, Mathf.Atan(forward.y / forward.x) * Mathf.Rad2Deg + 180f);
             }
-            return new Vector3(0f, 0f, Mathf.Atan(forward.y / forward.x) * 57.29578f);
+            return new Vector3(0f, 0f, Mathf.Atan(forward.y / forward.x) * Mathf.Rad2Deg);
         }
     }
 
@@ -523,11 +523,11 @@ class BulletSystem : BaseSystem
                                 }
                                 else if (_activeBullet[i].prePos.x < 0)
                                 {
-                                    _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f + 180f);
+                                    _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI + 180f);
                                 }
                                 else
                                 {
-                                    _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f);
+                                    _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI);
                                 }
                             }
                             _activeBullet[i].bulletGo.transform.position = tempPos;
@@ -583,11 +583,11 @@ class BulletSystem : BaseSystem
                             }
                             else if (_activeBullet[i].prePos.x < 0)
                             {
-                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f + 180f);
+                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI + 180f);
                             }
                             else
                             {
-                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f);
+                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI);
                             }
                         }
                         _activeBullet[i].bulletGo.transform.localPosition = tempPos;
@@ -611,11 +611,11 @@ class BulletSystem : BaseSystem
                             }
                             else if (_activeBullet[i].prePos.x < 0)
                             {
-                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f + 180f);
+                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI + 180f);
                             }
                             else
                             {
-                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / 3.1415927f);
+                                _activeBullet[i].bulletGo.transform.localEulerAngles = new Vector3(0f, 0f, Mathf.Atan(_activeBullet[i].prePos.y / _activeBullet[i].prePos.x) * 180f / Mathf.PI);
                             }
                         }
                         _activeBullet[i].bulletGo.transform.localPosition = tempPos;

@@ -80,7 +80,7 @@ namespace battleClient.magicEffect
                     if (state.eMoveType == SkillMoveState.MoveType.eCrazyDestination)
                     {
                         // 沿着施放者面对朝向向量水平移动horiz_move距离
-                        float radianMoveConst = skilldynobj.CastRotation.eulerAngles.y * 3.1415927f / 180;                   
+                        float radianMoveConst = skilldynobj.CastRotation.eulerAngles.y * Mathf.PI / 180;                   
                         float x = Mathf.Sin(radianMoveConst) * horiz_move;
                         float z = Mathf.Cos(radianMoveConst) * horiz_move;
                         Vector3 offsetPos = new Vector3(x, 0, z);
@@ -140,7 +140,7 @@ namespace battleClient.magicEffect
                     {
                         // 方案：投射向量的垂线
                         Vector3 targetPos = skilldynobj.EffectAreaCenter;
-                        float radianMoveConst = skilldynobj.CastRotation.eulerAngles.y * 3.1415927f / 180;
+                        float radianMoveConst = skilldynobj.CastRotation.eulerAngles.y * Mathf.PI / 180;
                         float sin = Mathf.Sin(radianMoveConst);
                         float cos = Mathf.Cos(radianMoveConst);
                         Vector3 castVec = new Vector3(sin, 0, cos);
