@@ -699,13 +699,13 @@ namespace battleClient.playerControl
             {
                 // Chooses the path corner closest to the shortened target. If the target is off
                 // the mesh, this keeps the agent on the last corner it can reach.
-                float fMaxDis = 99999f;
+                float fMinDis = 99999f;
                 foreach (Vector3 pos in path.corners)
                 {
                     float fDisNew = Vector3.Distance(v3TargetPosition, pos);
-                    if (fDisNew < fMaxDis)
+                    if (fDisNew < fMinDis)
                     {
-                        fMaxDis = fDisNew;
+                        fMinDis = fDisNew;
                         _vecCurTargetPosition = pos;
                     }
                 }

@@ -71,8 +71,9 @@ namespace battleServer.database
         }
 
         /// <summary>
-        /// Returns the damage left over after the pool. A result of 0 or less means the hit was
-        /// fully absorbed. Once the pool runs dry the owning effect object is marked invalid.
+        /// Returns the pool left after the hit. A result of 0 or more means the hit was fully
+        /// absorbed; a negative one is the damage still to take. Once the pool runs dry the owning
+        /// effect object is marked invalid.
         /// </summary>
         public int immunityValue(int nHurtValue)
         {
