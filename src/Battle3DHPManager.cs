@@ -96,8 +96,8 @@ public class Battle3DHPManager : Utils.Singleton<Battle3DHPManager>
 
         // Pool sizes set up front: 5 teammate bars and 10 enemy bars. Requests beyond these counts
         // create extra bars on demand.
-        int maxTeammateHuds = (int)5f;
-        int maxEnemyHuds = (int)10f;
+        int maxTeammateHuds = 5;
+        int maxEnemyHuds = 10;
 
         for (int i = 0;i< maxTeammateHuds; i++)
         {

@@ -91,7 +91,7 @@ namespace HeroData
 
         public float GetAttr(HeroAttrType eType)
         {
-            return (float)0;
+            return 0f;
         }
 
         public bool canWearEquip() { return false; }
@@ -101,7 +101,7 @@ namespace HeroData
         /// </summary>
         public float GetAttrBase(HeroAttrType eType)
         {
-            return (float)0;
+            return 0f;
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace HeroData
         /// </summary>
         public float GetAttrAdd(HeroAttrType eType)
         {
-            return (float)0;
+            return 0f;
         }
 
         public bool canUpgradeStar()

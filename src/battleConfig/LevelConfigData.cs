@@ -196,7 +196,7 @@ namespace battleConfig
                         }
                         else
                         {
-                            info.TriggerTime = (float)0;
+                            info.TriggerTime = 0f;
                         }
 
                         info.Info.id = subInfo.GetAttribute(ATTRIBUTE_NAME_ID);

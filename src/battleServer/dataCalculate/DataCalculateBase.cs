@@ -126,10 +126,10 @@ namespace battleServer.dataCalculate
             // An advantaged attacker gains +0.5 crit multiplier and +15% damage. A disadvantaged
             // attacker instead raises the target's reduction by 15%.
             if (bAtkCounter) {
-                AttackerCritHurtAddition +=(float)0.5f;
-                AttackerHurtAddition += (float)0.15f;
+                AttackerCritHurtAddition += 0.5f;
+                AttackerHurtAddition += 0.15f;
             } else if (bHitCounter) {
-                DefenderHurtReduction += (float)0.15f;
+                DefenderHurtReduction += 0.15f;
             }
         }
 
@@ -177,13 +177,13 @@ namespace battleServer.dataCalculate
 
             // The integer Random.Range excludes its upper bound, so the roll is 0..99. Using <=
             // means a roll equal to p still misses. Returns 0 for a miss and 1 for a hit.
-            return (UnityEngine.Random.Range(0, 100) <= p ? (float)0.0f : (float)1f);
+            return (UnityEngine.Random.Range(0, 100) <= p ? 0.0f : 1f);
         }
         //护甲附加伤害系数(自己的防御攻击力减去敌人的攻击力作为变量，差值非常小，递增系数也变小然后，差值越大递减系数越大)
         public float defFactor() {
             // Penetration scales armour down as a fraction. v > 0 means effective armour exceeds
             // the attacker's damage, so the factor falls below 1.
-            float v = DefenderArmor * ((float)1.0f - AttackerArmorPenetration) - AttackerDamage;
+            float v = DefenderArmor * (1.0f - AttackerArmorPenetration) - AttackerDamage;
             float result = 0f;
             float val = Mathf.Abs(v);
             // Each band adds the full span of the bands below it. For example, val = 300 gives
@@ -258,7 +258,7 @@ namespace battleServer.dataCalculate
             }
 
             p = Mathf.Min(p, 0.85f)*100;
-            return (UnityEngine.Random.Range(0, 100) <= p ? (float)1.5f + AttackerCritHurtAddition : (float)1.0f);
+            return (UnityEngine.Random.Range(0, 100) <= p ? 1.5f + AttackerCritHurtAddition : 1.0f);
         }
 		
 		
@@ -269,7 +269,7 @@ namespace battleServer.dataCalculate
         public float finalTouch() {
             // This can reach zero or go negative if the target's reduction exceeds 1 plus the
             // attacker's bonus.
-            return (float)1.0f + AttackerHurtAddition - DefenderHurtReduction;
+            return 1.0f + AttackerHurtAddition - DefenderHurtReduction;
         }
 
 		//治疗系数判定

@@ -50,10 +50,10 @@ namespace battleServer.database
                         data.eColliderAreaActionType = (EColliderAreaAction)Convert.ToInt32(sqlData.area_action_type);
                         // Millisecond config values are divided by 1000 here and below to give
                         // seconds. fSingTime and fSkillAnimTime are copied unconverted.
-                        data.fColliderAreaActionTime = Convert.ToInt32(sqlData.area_action_time) / (float)1000;
+                        data.fColliderAreaActionTime = Convert.ToInt32(sqlData.area_action_time) / 1000f;
 
                         data.eCastType = (ESkillCastType)sqlData.trigger_type;
-                        data.fCDTime = sqlData.cooling / (float)1000;
+                        data.fCDTime = sqlData.cooling / 1000f;
                         data.nHPRequest = sqlData.hp_need;
 
                         data.fSingTime = sqlData.delay;
@@ -80,7 +80,7 @@ namespace battleServer.database
 
                         data.objStageInfo = new SkillStageInfo(sqlData.moment);
 
-                        data.fCastTime = Convert.ToInt32(sqlData.conjure_time) / (float)1000;
+                        data.fCastTime = Convert.ToInt32(sqlData.conjure_time) / 1000f;
                         data.eInterruptedType = (ESkillInterruptedType)sqlData.stop;
 
                         _dictData[data.idSkillType] = data;
