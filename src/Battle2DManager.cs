@@ -394,7 +394,7 @@ public class Battle2DManager : MonoBehaviour
 			if (enumerator.MoveNext())
 			{
 				MonsterComponent value = enumerator.Current.Value;
-				if (value.MonsterType == monsterType && value.status != 6)
+				if (value.MonsterType == monsterType && value.status != MonsterStatus.MonsterStatus_Died)
 				{
 					count++;
 				}
