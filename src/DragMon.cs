@@ -91,7 +91,6 @@ public class DragMon : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
         if (onPress != null && eventData.button == PointerEventData.InputButton.Left)
         {
             onPress(gameObject);
-            valid = false;
         }
     }
 }
