@@ -42,22 +42,7 @@ namespace battleClient.skillRange
             {
                 if (!bShow)
                 {
-                    Transform oldRangeObj = skillObj.Find(SKILL_RANGE_AREAM_TF_NAME);
-                    if (oldRangeObj != null)
-                    {
-                        // Destroyed immediately so that a show event right after a hide does not
-                        // find the old child by name.
-                        Object.DestroyImmediate(oldRangeObj.gameObject);
-                    }
-                    GameObject targetRangeObj;
-                    if (m_targetRangeObjs.TryGetValue(idPlayer, out targetRangeObj))
-                    {
-                        if (targetRangeObj != null)
-                        {
-                            Object.DestroyImmediate(targetRangeObj);
-                        }
-                        m_targetRangeObjs.Remove(idPlayer);
-                    }
+                    hideSkillRangeArea(idPlayer);
                     return;
                 }
 
@@ -261,6 +246,15 @@ namespace battleClient.skillRange
                         // Destroyed immediately so that a show call in the same frame does not
                         // find the old child by name.
                         Object.DestroyImmediate(oldRangeObj.gameObject);
+                    }
+                    GameObject targetRangeObj;
+                    if (m_targetRangeObjs.TryGetValue(idPlayer, out targetRangeObj))
+                    {
+                        if (targetRangeObj != null)
+                        {
+                            Object.DestroyImmediate(targetRangeObj);
+                        }
+                        m_targetRangeObjs.Remove(idPlayer);
                     }
                 }
             }
