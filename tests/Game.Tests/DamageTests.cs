@@ -319,6 +319,17 @@ public class DamageTests
         BattleScene.Frames(41);
         Assert.Equal(0f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_MOVE_SPEED));
 
+        // A linked attribute changes by its share of the main change: half of 0.5 more attack speed.
+        Row(battle, 1999912, 12, "2000", "25", "1", "50", "0", "26,50");
+        int linked = battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1999912, 1);
+        Assert.Equal(1.25f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_ATTACK_SPEED));
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(linked);
+        Assert.Equal(1f, target.getAttribute<float>((int)HeroData.HeroAttrType.HERO_ATTR_ATTACK_SPEED));
+
+        // A chaos whose caster is gone takes no camp, and gives none back.
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(battle.MagicEffectDataMgr.addMagicEffect(0, skill, m, 1390895, 1));
+        Assert.Equal(EUserCamp.eCamp2, target.UserCamp);
+
         // Damage immunity absorbs a hit; a taunt turns the target on the caster; a conjure summons a
         // unit of the caster's camp.
         battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390886, 1);
@@ -341,6 +352,29 @@ public class DamageTests
         Assert.Equal(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390881, 1));
         Assert.Equal(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390890, 1));
         Assert.NotEqual(0, battle.MagicEffectDataMgr.addMagicEffect(h, skill, m, 1390882, 1));
+
+        // A block is lifted only with the last effect that holds it: ending a ghost (selection
+        // only) or a silence under a stun sends no unsilence. A block put on a fighter that takes
+        // no new state is ignored, and so is its end.
+        Listen(BattleEventID.SKILL_SILENCED_REQUEST, "silenced", a => a.bData1.ToString());
+        PlayerDataBase heroData = battle.PlayerDataMgr.getPlayerData(h);
+        int stun = battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390880, 1);
+        int silence = battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390890, 1);
+        int ghost = battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390905, 1);
+        BattleScene.Frames(3);
+        Take();
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(ghost);
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(silence);
+        Row(battle, 1999907, 7, "100", "0", "2", "0", "0", "3000");
+        battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1999907, 1);
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(battle.MagicEffectDataMgr.addMagicEffect(h, skill, h, 1390883, 1));
+        BattleScene.Frames(3);
+        Assert.DoesNotContain("silenced False", Take());
+        Assert.False(heroData.canMove());
+        battle.MagicEffectDataMgr.delDynMagicEffectObj(stun);
+        BattleScene.Frames(3);
+        Assert.Contains("silenced False", Take());
+        Assert.True(heroData.canMove());
     }
 
     [Fact]
@@ -522,6 +556,13 @@ public class DamageTests
         battle.MagicEffectDataMgr.addMagicEffect(h, skill.UUID, h, 1999918, 1);
         Assert.Equal(7f, skill.LeftCDTime);
         Assert.Equal(2, skill.Level);
+
+        // A fighter's skills stay in type order, one with no data first and equal types as added.
+        BattleMonsterData fighter = new BattleMonsterData(IDGenerator.idMonsterGenerator());
+        int[] skills = { battle.SkillDynDataMgr.createSkillDynObject(h, 310051, 1), battle.SkillDynDataMgr.createSkillDynObject(h, 310050, 1),
+            battle.SkillDynDataMgr.createSkillDynObject(h, 310050, 1), 0 };
+        Array.ForEach(skills, fighter.addSkill);
+        Assert.Equal(new[] { 0, skills[1], skills[2], skills[0] }, fighter.SkillList);
     }
 
     /// <summary>A floating number in play (an idle one is parked far away), by its text or name.</summary>

@@ -255,6 +255,15 @@ public class SkillTests : IDisposable
         Assert.Equal(new[] { a }, Of(Hit, spin));
         Assert.Equal(new[] { a }, Of(Released, spin));
         Assert.Contains(BattleEventID.SKILL_END, _events.Where(e => e.Item2 == spin).Select(e => e.Item1));
+
+        // A sector rule of radius 2 and 90 degrees holds what lies ahead within its radius.
+        battleServer.database.SkillAreaRule rule = new battleServer.database.SkillAreaRule(1, 2, 90, 0);
+        rule.ReferenceTransform = new GameObject("caster").transform;
+        Transform target = new GameObject("target").transform;
+        target.position = new Vector3(0, 0, 1.5f);
+        Assert.True(rule.contain(target));
+        target.position = new Vector3(0, 0, 3);
+        Assert.False(rule.contain(target));
     }
 
     [Fact]

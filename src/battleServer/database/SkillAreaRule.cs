@@ -107,9 +107,8 @@ namespace battleServer.database
                 float fDistance = (Vector3.Distance(v3CenterPos, tfTarget.position));
                 Vector3 v3Target = Vector3.Normalize(tfTarget.position - v3CenterPos);
                 float fAngle = Vector3.Angle(_tfReference.forward, v3Target);
-                // The distance is tested against twice Radius, and the angle is measured from the
-                // offset centre, not from the caster.
-                if (fDistance <= Radius * 2f && fAngle < SectorAngle / 2)
+                // The angle is measured from the offset centre, not from the caster.
+                if (fDistance <= Radius && fAngle < SectorAngle / 2)
                 {
                     return true;
                 }

@@ -163,9 +163,8 @@ namespace battleServer.database
             if(getValueRepresentType() == ESkillStateValueRepresentationType.eNumeric)
             {
                 _fChangeValue = _fData4 + (_nLevel - 1) * _fData5;
-                // In numeric mode the linked change is just sign times fraction and is not scaled
-                // by the main change.
-                _fRelevantChangeValue = _nRelevantDirection * _fRelevantValue;
+                // The linked change is the main change scaled by sign and fraction.
+                _fRelevantChangeValue = _nRelevantDirection * _fRelevantValue * _fChangeValue;
             }
             else
             {

@@ -15,7 +15,7 @@ namespace battleServer.database
     /// </summary>
     public class SkillChaosState : SkillStateBase
     {
-        private EUserCamp _campBackup;
+        private EUserCamp? _campBackup;
         
         public SkillChaosState(int uuidDynMagicEffect, int idStateType, int nLev)
         : base(uuidDynMagicEffect, idStateType, ESkillStateCode.eChaos, nLev)
@@ -47,8 +47,8 @@ namespace battleServer.database
 
             if (target != null && caster != null)
             {
-                // The backup is taken only when both units exist. If they do not, clear() writes
-                // back the default camp value.
+                // The backup is taken only when both units exist. If they do not, clear() leaves
+                // the camp as it is.
                 _campBackup = target.UserCamp;
                 target.UserCamp = caster.UserCamp;
 
@@ -74,9 +74,9 @@ namespace battleServer.database
             battleServer.player.PlayerDataManager PlayerDataMgr = Singleton<Battle3DManager>.getInstance().PlayerDataMgr;
             PlayerDataBase target = PlayerDataMgr.getPlayerData(idTarget);
 
-            if (target != null)
+            if (target != null && _campBackup.HasValue)
             {
-                target.UserCamp = _campBackup;
+                target.UserCamp = _campBackup.Value;
             }
 
             ThreatDataManager ThreatDataMgr = Singleton<Battle3DManager>.getInstance().ThreatDataMgr;

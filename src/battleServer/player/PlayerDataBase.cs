@@ -283,10 +283,8 @@ namespace battleServer.player
 
             _listSkills.Add(uuidSkill);
             SkillDynamicDataManager objSkillDynMgr = Utils.Singleton<Battle3DManager>.getInstance().SkillDynDataMgr;
-            // Orders skills by ascending skill type after every insert. The comparer never returns
-            // 0 and returns -1 whenever either skill has no dynamic data, so it is not a
-            // consistent ordering and the relative position of equal-type or unknown skills is not
-            // fixed.
+            // Orders skills by ascending skill type after every insert, skills with no dynamic data
+            // first.
             _listSkills.Sort((int idSkillLeft, int idSkillRight) =>
             {
                 SkillDynamicObject objLeft = objSkillDynMgr.getSkillDynObj(idSkillLeft);
@@ -296,9 +294,9 @@ namespace battleServer.player
                     int nSKillTypeLeft = objLeft.idSkillType;
                     int nSKillTypeRight = objRight.idSkillType;
 
-                    return nSKillTypeLeft >= nSKillTypeRight ? 1 : -1;
+                    return nSKillTypeLeft.CompareTo(nSKillTypeRight);
                 }
-                return -1;
+                return (objLeft != null ? 1 : 0) - (objRight != null ? 1 : 0);
             });
         }
 
@@ -388,8 +386,7 @@ namespace battleServer.player
         }
 
         /// <summary>
-        /// Returns 0 when eOrder is not part of order, which callers treat the same as a count that
-        /// has dropped to zero.
+        /// Returns 0 when eOrder is not part of order.
         /// </summary>
         int minusInvalidOrderRefCount(int order, EBattlePlayerOrder eOrder)
         {
@@ -421,9 +418,8 @@ namespace battleServer.player
         public void addInvalidOrder(int order)
         {
             // While the fighter is already flagged as unable to take new states, further blocks
-            // are ignored entirely: neither the mask nor any reference count changes, so a later
-            // delInvalidOrder for the same order will decrement counts that were never raised
-            // here.
+            // are ignored entirely: neither the mask nor any reference count changes, and the
+            // effect that asked makes no delInvalidOrder for them.
             if((_nInvalidOrder & (int)EBattlePlayerOrder.eAddState) == 0)
             {
                 // The whole incoming mask is OR-ed in, including bits that are not among the six
@@ -475,20 +471,17 @@ namespace battleServer.player
         public void delInvalidOrder(int order)
         {
             // Each bit is cleared only when its count reaches zero. A bit absent from the passed
-            // order leaves the mask unchanged because the mask is AND-ed with the order bit, but
-            // the unsilence events below still fire for it.
+            // order leaves the mask unchanged because the mask is AND-ed with the order bit, and
+            // sends no unsilence events.
             if (minusInvalidOrderRefCount(order, EBattlePlayerOrder.eMove) <= 0)
             {
                 _nInvalidOrder &= ~(order & (int)EBattlePlayerOrder.eMove);
             }
 
-            if (minusInvalidOrderRefCount(order, EBattlePlayerOrder.eNormalAtk) <= 0)
+            if ((order & (int)EBattlePlayerOrder.eNormalAtk) != 0 && minusInvalidOrderRefCount(order, EBattlePlayerOrder.eNormalAtk) <= 0)
             {
                 _nInvalidOrder &= ~(order & (int)EBattlePlayerOrder.eNormalAtk);
 
-                // This loop runs whenever the normal-attack count is zero or below, including when
-                // the order did not contain that bit at all, so unsilence requests can be sent for
-                // normal-attack skills that were never blocked by this call.
                 foreach (int idSkill in _listSkills)
                 {
                     SkillDynamicObject obj = Utils.Singleton<Battle3DManager>.getInstance().SkillDynDataMgr.getSkillDynObj(idSkill);
@@ -502,7 +495,7 @@ namespace battleServer.player
                 }
             }
 
-            if (minusInvalidOrderRefCount(order, EBattlePlayerOrder.eSkillAtk) <= 0)
+            if ((order & (int)EBattlePlayerOrder.eSkillAtk) != 0 && minusInvalidOrderRefCount(order, EBattlePlayerOrder.eSkillAtk) <= 0)
             {
                 _nInvalidOrder &= ~(order & (int)EBattlePlayerOrder.eSkillAtk);
 

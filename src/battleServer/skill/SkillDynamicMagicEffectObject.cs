@@ -33,6 +33,11 @@ namespace battleServer.skill
         private float _fStartTimeStamp;
         private List<int> _listTargets = new List<int>();
         /// <summary>
+        /// Targets on which the state's command filter took: one that could take no new state
+        /// ignored it.
+        /// </summary>
+        private List<int> _listBlockedTargets = new List<int>();
+        /// <summary>
         /// Time of the last run that the state reported as successful; the next run is passed the
         /// time elapsed since then.
         /// </summary>
@@ -141,6 +146,10 @@ namespace battleServer.skill
                 {
                     // Blocks on the target whatever orders the state's command filter lists, for
                     // example casting while silenced.
+                    if (pdb.canBeChosenForState())
+                    {
+                        _listBlockedTargets.Add(id);
+                    }
                     pdb.addInvalidOrder(_state.CommanderFilter);
                 }
 
@@ -338,6 +347,15 @@ namespace battleServer.skill
                 _state.idPlayer = _idPlayer;
                 _state.idRefSkill = _uuidRefSkill;
             }
+        }
+
+        /// <summary>
+        /// Takes the target off the list of those the command filter took on; false when it was
+        /// not on it, so there is no block to lift.
+        /// </summary>
+        public bool releaseBlockedTarget(int idTarget)
+        {
+            return _listBlockedTargets.Remove(idTarget);
         }
 
         public bool containTarget(int idTarget)

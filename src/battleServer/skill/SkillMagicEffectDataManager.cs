@@ -101,7 +101,7 @@ namespace battleServer.skill
 					PlayerDataBase playerData = Battle3DManager.getInstance().PlayerDataMgr.getPlayerData(idTarget);
 					if(playerData!=null)
 					{
-						if(obj.State!=null)
+						if(obj.State!=null && obj.releaseBlockedTarget(idTarget))
 							playerData.delInvalidOrder(obj.State.CommanderFilter);
 						
 						playerData.delDynEffect(uuidDynMagicEffect);
