@@ -415,11 +415,13 @@ namespace battleServer.player
             return nRefCount;
         }
 
-        public void addInvalidOrder(int order)
+        /// <summary>
+        /// Returns whether the block took; the caller makes a delInvalidOrder only for one that did.
+        /// </summary>
+        public bool addInvalidOrder(int order)
         {
             // While the fighter is already flagged as unable to take new states, further blocks
-            // are ignored entirely: neither the mask nor any reference count changes, and the
-            // effect that asked makes no delInvalidOrder for them.
+            // are ignored entirely: neither the mask nor any reference count changes.
             if((_nInvalidOrder & (int)EBattlePlayerOrder.eAddState) == 0)
             {
                 // The whole incoming mask is OR-ed in, including bits that are not among the six
@@ -465,7 +467,9 @@ namespace battleServer.player
                         }
                     }
                 }
+                return true;
             }
+            return false;
         }
 
         public void delInvalidOrder(int order)

@@ -146,11 +146,10 @@ namespace battleServer.skill
                 {
                     // Blocks on the target whatever orders the state's command filter lists, for
                     // example casting while silenced.
-                    if (pdb.canBeChosenForState())
+                    if (pdb.addInvalidOrder(_state.CommanderFilter))
                     {
                         _listBlockedTargets.Add(id);
                     }
-                    pdb.addInvalidOrder(_state.CommanderFilter);
                 }
 
                 // 添加动态特效记录
